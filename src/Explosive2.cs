@@ -1,0 +1,56 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+
+/// <summary>
+/// Object that blows up once its health reaches zero from damage events aimed at it.
+/// </summary>
+[Serializable]
+public class Explosive2 : IListener
+{
+	public float radius;
+
+	public float fHealth;
+
+	public float damage;
+
+	public GameObject explosionEffect;
+
+	public Explosive2()
+	{
+		radius = 50f;
+		fHealth = 50f;
+		damage = 200f;
+	}
+
+	public override void Awake()
+	{
+		EventSystem.Register(this, 46);
+	}
+
+	public override void Destroy()
+	{
+		EventSystem.UnRegister(this, 46);
+	}
+
+	public override void CheckEvent(MyEvent e)
+	{
+		if (e.type == 46)
+		{
+			GameObject wWho = (GameObject)e.data[0];
+			if (wWho == gameObject)
+			{
+				print("explosive got hurt");
+				float wDamage = RuntimeServices.UnboxSingle(e.data[1]);
+				fHealth -= wDamage;
+				// Raises a blast event each time damage lands while health is already at or below
+				// zero; the object itself is not destroyed here.
+				if (!(fHealth > 0f))
+				{
+					EventSystem.AddEvent(new MyEvent(2, new object[3] { transform.position, radius, damage }));
+					UnityEngine.Object.Instantiate(explosionEffect, transform.position, transform.rotation);
+				}
+			}
+		}
+	}
+}
