@@ -78,7 +78,7 @@ public class EndlessLevel : IListener {
 		return numAnimals - numSpawned + animalsInField.Count;
 	}
 
-	public override void Awake ()
+	public virtual void Awake ()
 	{
 		animalsInField = new UnityScript.Lang.Array();
 		numSpawned = 0;
@@ -94,7 +94,7 @@ public class EndlessLevel : IListener {
 		timeTillRandomAnimalSpawns = UnityEngine.Random.Range(0.0f, timeTillRandomAnimalSpawnsMax);
 	}
 
-	public override void Start ()
+	public virtual void Start ()
 	{
 		nLevel = 0;
 		numSpawned = 0;
@@ -103,30 +103,30 @@ public class EndlessLevel : IListener {
 		// the playfield exists.
 		RandomizePlayfield();
 
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_GAMEPAUSED);
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_GAMEUNPAUSED);
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_ADD_ANIMAL);
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_REMOVE_ANIMAL);
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_POPULATIONOUTOFCONTROL);
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_ENDLEVEL);
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_SPAWN_RANDOM_ANIMAL);
-		EventSystem.Register(this, (int)MyEvent.EventType.EVENT_PLAYERDIED);
+		EventSystem.Register(this, (int)eEventTypes.STOP_INPUT);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.Register(this, (int)eEventTypes.SET_ENEMY_PATH);
+		EventSystem.Register(this, (int)eEventTypes.ANIMAL_DEAD);
+		EventSystem.Register(this, (int)eEventTypes.SCOREBOARD_END);
+		EventSystem.Register(this, (int)eEventTypes.NEXT_WAVE);
+		EventSystem.Register(this, (int)eEventTypes.SPAWN_ANIMAL);
+		EventSystem.Register(this, (int)eEventTypes.GAMEOVER);
 	}
 
 	/// <summary>
 	/// Must unregister every type registered in Start, or the event system keeps calling a
 	/// destroyed listener.
 	/// </summary>
-	public override void OnDestroy ()
+	public virtual void OnDestroy ()
 	{
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_GAMEPAUSED);
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_GAMEUNPAUSED);
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_ADD_ANIMAL);
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_REMOVE_ANIMAL);
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_POPULATIONOUTOFCONTROL);
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_ENDLEVEL);
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_SPAWN_RANDOM_ANIMAL);
-		EventSystem.UnRegister(this, (int)MyEvent.EventType.EVENT_PLAYERDIED);
+		EventSystem.UnRegister(this, (int)eEventTypes.STOP_INPUT);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.UnRegister(this, (int)eEventTypes.SET_ENEMY_PATH);
+		EventSystem.UnRegister(this, (int)eEventTypes.ANIMAL_DEAD);
+		EventSystem.UnRegister(this, (int)eEventTypes.SCOREBOARD_END);
+		EventSystem.UnRegister(this, (int)eEventTypes.NEXT_WAVE);
+		EventSystem.UnRegister(this, (int)eEventTypes.SPAWN_ANIMAL);
+		EventSystem.UnRegister(this, (int)eEventTypes.GAMEOVER);
 	}
 
 	public override void CheckEvent(MyEvent e)
@@ -136,31 +136,31 @@ public class EndlessLevel : IListener {
 
 		int type = e.type;
 
-		if(type == (int)MyEvent.EventType.EVENT_GAMEPAUSED)
+		if(type == (int)eEventTypes.STOP_INPUT)
 		{
 			// Pausing reuses EndLevel, so it also pauses the camera scroll; unpausing calls
 			// BeginLevel, which increments nLevel.
 			EndLevel();
 		}
-		else if(type == (int)MyEvent.EventType.EVENT_GAMEUNPAUSED)
+		else if(type == (int)eEventTypes.LEVEL_BEGIN)
 		{
 			BeginLevel();
 		}
-		else if(type == (int)MyEvent.EventType.EVENT_REMOVE_ANIMAL)
+		else if(type == (int)eEventTypes.ANIMAL_DEAD)
 		{
 			// e.data[0] is expected to hold the instance ID given to FieldAnimal in SpawnAnimal.
 			_RemoveAnimal(Convert.ToInt32(e.data[0]));
-			EventSystem.AddEvent(new MyEvent((int)MyEvent.EventType.EVENT_POSTREMOVEANIMAL, new int[] { 0 } ) );
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.HUD_UPDATE_DATA, new int[] { 0 } ) );
 		}
-		else if(type == (int)MyEvent.EventType.EVENT_POPULATIONOUTOFCONTROL)
+		else if(type == (int)eEventTypes.SCOREBOARD_END)
 		{
 			TryToMoveToNextLevel();
 		}
-		else if(type == (int)MyEvent.EventType.EVENT_ENDLEVEL)
+		else if(type == (int)eEventTypes.NEXT_WAVE)
 		{
 			TryToMoveToNextLevel();
 		}
-		else if(type == (int)MyEvent.EventType.EVENT_SPAWN_RANDOM_ANIMAL)
+		else if(type == (int)eEventTypes.SPAWN_ANIMAL)
 		{
 			// Throws if animals or animalSpawnLocations is empty; both arrays must have at least
 			// one entry.
@@ -169,13 +169,13 @@ public class EndlessLevel : IListener {
 
 			SpawnAnimal(at,  asl.spawnLocation, asl.nodes);
 		}
-		else if(type == (int)MyEvent.EventType.EVENT_PLAYERDIED)
+		else if(type == (int)eEventTypes.GAMEOVER)
 		{
 			bPlaying = false;		
 		}
 	}
 
-	public override void Update()
+	public virtual void Update()
 	{
 		if(bPlaying)
 		{
@@ -204,7 +204,7 @@ public class EndlessLevel : IListener {
 		}
 	}
 
-	public override void TryToMoveToNextLevel()
+	public virtual void TryToMoveToNextLevel()
 	{
 		// An empty field starts the next level; otherwise all remaining animals are destroyed and
 		// only the current level is ended, so a second call is needed to advance.
@@ -212,7 +212,7 @@ public class EndlessLevel : IListener {
 		{
 			BeginLevel();
 			
-			EventSystem.AddEvent(new MyEvent((int)MyEvent.EventType.EVENT_NEXTLEVEL, null));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.LEVEL_BEGIN_TRANSITION, null));
 		}
 		else
 		{
@@ -220,18 +220,18 @@ public class EndlessLevel : IListener {
 				UnityEngine.Object.Destroy(((FieldAnimal)animalsInField[i]).gameObj);
 
 			animalsInField.Clear();
-			EventSystem.AddEvent(new MyEvent((int)MyEvent.EventType.EVENT_CURRENTLEVELENDED, null));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.SCOREBOARD_BEGIN, null));
 		}
 	}
 
-	public override void EndLevel()
+	public virtual void EndLevel()
 	{
-		EventSystem.AddEvent(new MyEvent((int)MyEvent.EventType.EVENT_PAUSECAMERASCROLL, null));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.HUD_UPDATE_DATA, null));
 
 		bPlaying = false;
 	}
 
-	public override void BeginLevel()
+	public virtual void BeginLevel()
 	{
 		// The scenery and the animal quota are rebuilt only when no animals remain; otherwise only
 		// the level number and play flag change.
@@ -252,7 +252,7 @@ public class EndlessLevel : IListener {
 		bPlaying = true;
 	}
 
-	public override void _RemoveAnimal(int instID)
+	public virtual void _RemoveAnimal(int instID)
 	{
 		// Removes only the first match; an unknown ID leaves the list unchanged.
 		for(int i = 0;i < animalsInField.Count;i++)
@@ -263,14 +263,14 @@ public class EndlessLevel : IListener {
 			}
 	}
 
-	public override float CalculateNumAnimals()
+	public virtual float CalculateNumAnimals()
 	{
 		// nLevel²/π + base, truncated by callers. Example: level 3 with base 4 gives 9/3.14 + 4 ≈
 		// 6.86, so 6 animals.
 		return nLevel * nLevel/Mathf.PI +  nBaseAnimals;
 	}
 
-	public override void SpawnAnimal(AnimalTemplate t, Transform loc, Transform[] nodes)
+	public virtual void SpawnAnimal(AnimalTemplate t, Transform loc, Transform[] nodes)
 	{
 		int nAttack = UnityEngine.Random.Range(0, 2);
 
@@ -281,7 +281,7 @@ public class EndlessLevel : IListener {
 		numSpawned++;
 	}
 
-	public override void RandomizePlayfield()
+	public virtual void RandomizePlayfield()
 	{
 		int i = 0;
 		GameObject pref = null;
@@ -339,7 +339,7 @@ public class EndlessLevel : IListener {
 		Optimize();
 	}
 
-	public override void Optimize()
+	public virtual void Optimize()
 	{
 	}
 }

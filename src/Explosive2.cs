@@ -23,12 +23,12 @@ public class Explosive2 : IListener
 		damage = 200f;
 	}
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		EventSystem.Register(this, 46);
 	}
 
-	public override void Destroy()
+	public virtual void Destroy()
 	{
 		EventSystem.UnRegister(this, 46);
 	}

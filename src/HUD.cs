@@ -118,7 +118,7 @@ public class HUD : IListener {
 	{
 	}
 	
-	public override void  Awake ()
+	public virtual void  Awake ()
 	{
 		fTimeToShowGameOver = 1;
 		bShowGameover = false;
@@ -144,7 +144,7 @@ public class HUD : IListener {
 		}
 	}
 
-	public override void  Start ()
+	public virtual void  Start ()
 	{
 		float infoHeight = 20;
 		if (Screen.width > 480) infoHeight = 40;
@@ -213,8 +213,8 @@ public class HUD : IListener {
 
 		// The pause and play buttons share the same rect. Pausing swaps one for the other in
 		// place.
-		pauseButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x*0.5f, 0, GUIManager.g_ButtonSize.x*0.5f, GUIManager.g_ButtonSize.y*0.75f), string.Empty, false, false, pauseTexture, new ButtonCallback(delegate(MyButton e){ EventSystem.AddEvent(new MyEvent(EventType.Pause, new System.Object[]{true})); }), new System.Object[]{this});
-		playButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x*0.5f, 0, GUIManager.g_ButtonSize.x*0.5f, GUIManager.g_ButtonSize.y*0.75f), string.Empty, false, false, playTexture, new ButtonCallback(delegate(MyButton e){ EventSystem.AddEvent(new MyEvent(EventType.Pause, new System.Object[]{false})); }), new System.Object[]{this});
+		pauseButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x*0.5f, 0, GUIManager.g_ButtonSize.x*0.5f, GUIManager.g_ButtonSize.y*0.75f), string.Empty, false, false, pauseTexture, new ButtonCallback(delegate(MyButton e){ EventSystem.AddEvent(new MyEvent((int)eEventTypes.PAUSE_GAME, new System.Object[]{true})); }), new System.Object[]{this});
+		playButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x*0.5f, 0, GUIManager.g_ButtonSize.x*0.5f, GUIManager.g_ButtonSize.y*0.75f), string.Empty, false, false, playTexture, new ButtonCallback(delegate(MyButton e){ EventSystem.AddEvent(new MyEvent((int)eEventTypes.PAUSE_GAME, new System.Object[]{false})); }), new System.Object[]{this});
 		
 		// userData[0] holds an ActionCallback around NextLevel. The button callback coerces it to
 		// ICallable and invokes it with no arguments, which lets the skip button advance the wave
@@ -234,7 +234,7 @@ public class HUD : IListener {
 		
 		pauseMenuBG = new MyLabel(new Rect(Screen.width*0.3f, 0, Screen.width*0.4f, Screen.height), string.Empty);
 		pauseMenuLabel = new MyLabel(new Rect(Screen.width*0.4f, 0, Screen.width*0.2f, 50), "Pause Menu");
-		mainMenuButton = new MyButton(new Rect(Screen.width*0.4f, Screen.height*0.4f, Screen.width*0.2f, Screen.height*0.1f), "Main Menu", false, false, new ButtonCallback(delegate(MyButton e){ EventSystem.AddEvent(new MyEvent(EventType.TriggerMainMenu, new System.Object[]{0})); }), new System.Object[]{this});
+		mainMenuButton = new MyButton(new Rect(Screen.width*0.4f, Screen.height*0.4f, Screen.width*0.2f, Screen.height*0.1f), "Main Menu", false, false, new ButtonCallback(delegate(MyButton e){ EventSystem.AddEvent(new MyEvent((int)eEventTypes.MOVE_TO_MENU, new System.Object[]{0})); }), new System.Object[]{this});
 		
 		// Opening the store replaces the play button with the back button. bStoreOpen lets Escape
 		// close the store before it unpauses.
@@ -256,72 +256,72 @@ public class HUD : IListener {
 		levelEndLabel = new MyLabel(new Rect(Screen.width/2 - Screen.width * 0.2f, Screen.height/2 - 50, Screen.width * 0.4f, 100), "Complete!",  null, new Color (0.20784314f, 0.8784314f, 0, 1));
 		gameoverLabel = new MyLabel(new Rect(Screen.width/2 - Screen.width * 0.2f, Screen.height/2 - 50, Screen.width * 0.4f, 100), "Game Over!",  null, new Color (0.20784314f, 0.8784314f, 0, 1));
 		
-		EventSystem.AddEvent(new MyEvent(EventType.SetHUDVisibility, new System.Object[]{true}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.SHOW_HUD, new System.Object[]{true}));
 		
-		EventSystem.Register(this, EventType.RestartLevel);
-		EventSystem.Register(this, EventType.NextLevel);
-		EventSystem.Register(this, EventType.AddScore);
-		EventSystem.Register(this, EventType.LevelLoaded);
-		EventSystem.Register(this, EventType.ResetGame);
-		EventSystem.Register(this, EventType.LevelDone);
-		EventSystem.Register(this, EventType.DeathAnimal);
-		EventSystem.Register(this, EventType.SetHUDVisibility);
-		EventSystem.Register(this, EventType.ChangeCharacterPicture);
-		EventSystem.Register(this, EventType.GameOver);
-		EventSystem.Register(this, EventType.StartLevel);
-		EventSystem.Register(this, EventType.AddGold);
-		EventSystem.Register(this, EventType.Pause);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.Register(this, (int)eEventTypes.MOVE_TO_NEXT_LEVEL);
+		EventSystem.Register(this, (int)eEventTypes.HUD_UPDATE_SCORE);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_BEGIN_TRANSITION);
+		EventSystem.Register(this, (int)eEventTypes.SCOREBOARD_END);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_COMPLETE_EFFECT);
+		EventSystem.Register(this, (int)eEventTypes.ANIMAL_DEAD);
+		EventSystem.Register(this, (int)eEventTypes.SHOW_HUD);
+		EventSystem.Register(this, (int)eEventTypes.CHANGE_ANIMAL_HEAD_IMAGE);
+		EventSystem.Register(this, (int)eEventTypes.GAMEOVER);
+		EventSystem.Register(this, (int)eEventTypes.WAVE_END);
+		EventSystem.Register(this, (int)eEventTypes.GAIN_GOLD);
+		EventSystem.Register(this, (int)eEventTypes.PAUSE_GAME);
 	}
 	
 	/// <summary>
 	/// This must unregister exactly the event types registered in Start.
 	/// </summary>
-	public override void OnDestroy ()
+	public virtual void OnDestroy ()
 	{
-		EventSystem.UnRegister(this, EventType.RestartLevel);
-		EventSystem.UnRegister(this, EventType.NextLevel);
-		EventSystem.UnRegister(this, EventType.AddScore);
-		EventSystem.UnRegister(this, EventType.LevelLoaded);
-		EventSystem.UnRegister(this, EventType.ResetGame);
-		EventSystem.UnRegister(this, EventType.LevelDone);
-		EventSystem.UnRegister(this, EventType.DeathAnimal);
-		EventSystem.UnRegister(this, EventType.SetHUDVisibility);
-		EventSystem.UnRegister(this, EventType.ChangeCharacterPicture);
-		EventSystem.UnRegister(this, EventType.GameOver);
-		EventSystem.UnRegister(this, EventType.StartLevel);
-		EventSystem.UnRegister(this, EventType.AddGold);
-		EventSystem.UnRegister(this, EventType.Pause);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.UnRegister(this, (int)eEventTypes.MOVE_TO_NEXT_LEVEL);
+		EventSystem.UnRegister(this, (int)eEventTypes.HUD_UPDATE_SCORE);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_BEGIN_TRANSITION);
+		EventSystem.UnRegister(this, (int)eEventTypes.SCOREBOARD_END);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_COMPLETE_EFFECT);
+		EventSystem.UnRegister(this, (int)eEventTypes.ANIMAL_DEAD);
+		EventSystem.UnRegister(this, (int)eEventTypes.SHOW_HUD);
+		EventSystem.UnRegister(this, (int)eEventTypes.CHANGE_ANIMAL_HEAD_IMAGE);
+		EventSystem.UnRegister(this, (int)eEventTypes.GAMEOVER);
+		EventSystem.UnRegister(this, (int)eEventTypes.WAVE_END);
+		EventSystem.UnRegister(this, (int)eEventTypes.GAIN_GOLD);
+		EventSystem.UnRegister(this, (int)eEventTypes.PAUSE_GAME);
 	}
 	
 	public override void CheckEvent (MyEvent e)
 	{
 		switch (e.type) 
 		{	
-			case EventType.AddGold:
+			case (int)eEventTypes.GAIN_GOLD:
 				// data[0] must be a boxed int. Gold is summed per level here, while the label
 				// reads StatisticsManager.nGold.
 				int _nAmount = RuntimeServices.UnboxInt32(e.data[0]);
 				nGoldCurrentLevel += _nAmount;
 				break;
-			case EventType.LevelLoaded:
+			case (int)eEventTypes.LEVEL_BEGIN_TRANSITION:
 				break;
-			case EventType.RestartLevel:
+			case (int)eEventTypes.LEVEL_BEGIN:
 				bLevelEnded = false;
 				break;
-			case EventType.NextLevel:
+			case (int)eEventTypes.MOVE_TO_NEXT_LEVEL:
 				// The level time is stored before the HUD is hidden by the queued visibility
 				// event.
 				StatisticsManager.nTotalLevelTime = (int)fTotalTimeSpendCurrentLevel;
-				EventSystem.AddEvent(new MyEvent(EventType.SetHUDVisibility, new System.Object[]{false})); 
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.SHOW_HUD, new System.Object[]{false})); 
 				break;
-			case EventType.AddScore:
+			case (int)eEventTypes.HUD_UPDATE_SCORE:
 				// The payload replaces nScore rather than adding to it.
 				nScore = RuntimeServices.UnboxInt32(e.data[0]);
 				scoreLabel.text = "Score: " + (nScore + oldScore);
 				highscoreLabel.text = "Highscore: " + StatisticsManager.GetHighscore();
 			break;
 			
-				case EventType.DeathAnimal:
+				case (int)eEventTypes.ANIMAL_DEAD:
 				float fDeerLeft = 0;
 
 				fDeerLeft = NormalLevel.NumberAnimalsLeft();
@@ -329,36 +329,36 @@ public class HUD : IListener {
 				deerLeftLabel.text = "x" + fDeerLeft;
 				break;
 				
-			case EventType.ResetGame:
-				EventSystem.AddEvent(new MyEvent(EventType.SetHUDVisibility, new System.Object[]{true}));
+			case (int)eEventTypes.SCOREBOARD_END:
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.SHOW_HUD, new System.Object[]{true}));
 				break;
 				
 			// The level-end label stays up for fTimeToShowLevelEnd seconds, then Update raises
 			// NextLevel.
-			case EventType.LevelDone:
+			case (int)eEventTypes.LEVEL_COMPLETE_EFFECT:
 				bShowLevelEnd = true;
 				fShowLevelEnd = 0;
 				
 				GUIManager.Add(levelEndLabel, 10, TextAnchor.MiddleCenter, gameoverFont);
-				EventSystem.AddEvent(new MyEvent(EventType.PlaySound, new System.Object[]{0}));
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.PLAY_BACKGROUND_MUSIC, new System.Object[]{0}));
 				bLevelEnded = true;
 				break;
 				
-			case EventType.SetHUDVisibility:
+			case (int)eEventTypes.SHOW_HUD:
 				// data[0] is read as a boolean: true shows the HUD and false hides it.
 				if (RuntimeServices.ToBool(e.data[0])) ShowHUD();
 				else HideHUD();
 				break;
 				
-			case EventType.ChangeCharacterPicture:
+			case (int)eEventTypes.CHANGE_ANIMAL_HEAD_IMAGE:
 				deerLeftTexture.tex = (Texture2D)RuntimeServices.Coerce(e.data[0], typeof(Texture2D));
 				break;
 			
-			case EventType.GameOver:
+			case (int)eEventTypes.GAMEOVER:
 				GameOverFunc();
 				break;
 			
-			case EventType.StartLevel:
+			case (int)eEventTypes.WAVE_END:
 				fTimeBetweenWaves = GameRules.CalculateWaveWaitTime();
 				
 				GUIManager.Add(spawntimeLeftLabel, 10, TextAnchor.MiddleCenter, scoreFont);
@@ -366,7 +366,7 @@ public class HUD : IListener {
 				bLevelEnded = false;
 				break;
 				
-			case EventType.Pause:
+			case (int)eEventTypes.PAUSE_GAME:
 				// data[0] must be a boxed bool.
 				bPaused = RuntimeServices.UnboxBoolean(e.data[0]);
 				
@@ -419,8 +419,8 @@ public class HUD : IListener {
 	/// This resets the per-level counters, effects and labels. ShowHUD calls it, so every show
 	/// starts a fresh level state.
 	/// </summary>
-	public override void SetupHUDData () {
-		EventSystem.AddEvent(new MyEvent(EventType.UpdateAnimalPosition, new System.Object[]{true}));
+	public virtual void SetupHUDData () {
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.HUD_UPDATE_DATA, new System.Object[]{true}));
 
 		oldScore = StatisticsManager.GetTotalGameScore();
 		
@@ -447,7 +447,7 @@ public class HUD : IListener {
 		deerLeftLabel.text = "x" + fDeerLeft;
 	}
 	
-	public override void ShowHUD ()
+	public virtual void ShowHUD ()
 	{
 		MiniMap.SetBackground(hudMinimapBackground);
 		MiniMap.ShowMinimap();
@@ -477,7 +477,7 @@ public class HUD : IListener {
 		GUIManager.Add(playerHealthNumber, 10);
 	}
 	
-	public override void HideHUD()
+	public virtual void HideHUD()
 	{		
 		GUIManager.Remove(spawntimeLeftLabel);
 		MiniMap.HideMinimap();
@@ -509,7 +509,7 @@ public class HUD : IListener {
 		GUIManager.Remove(playerHealthGreen);
 		GUIManager.Remove(playerHealthNumber);
 		
-		EventSystem.AddEvent(new MyEvent(EventType.UpdateAnimalPosition, new System.Object[]{false}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.HUD_UPDATE_DATA, new System.Object[]{false}));
 		// Marking the level as ended stops level-time accumulation while the HUD is hidden.
 		bLevelEnded = true;
 		bDisplayCountdown = false;
@@ -523,21 +523,21 @@ public class HUD : IListener {
 		countEffects.Clear();
 	}
 	
-	public override void LevelEnd ()
+	public virtual void LevelEnd ()
 	{		
 	}
 	
-	public override void GameOverFunc ()
+	public virtual void GameOverFunc ()
 	{
 		bShowGameover = true;
 		
 		// Update removes this label and hides the HUD after fTimeToShowGameOver seconds.
 		GUIManager.Add(gameoverLabel, 10, TextAnchor.MiddleCenter, gameoverFont);
-		EventSystem.AddEvent(new MyEvent(EventType.PlaySound, new System.Object[]{0}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.PLAY_BACKGROUND_MUSIC, new System.Object[]{0}));
 		bLevelEnded = true;
 	}
 	
-	public override void LateUpdate () {
+	public virtual void LateUpdate () {
 		if (!bDisplayHelp)
 		{
 			if (bDisplayCountdown)
@@ -555,9 +555,9 @@ public class HUD : IListener {
 		}
 	}
 	
-	public override void  NextLevel ()
+	public virtual void  NextLevel ()
 	{
-		EventSystem.AddEvent(new MyEvent(EventType.LoadLevel, null));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.NEXT_WAVE, null));
 		GUIManager.Remove(spawntimeLeftLabel);
 		GUIManager.Remove(skipSpawnCounterButton);
 		// -1 takes the wave countdown out of Update's chain, so the skip button and the timer
@@ -565,7 +565,7 @@ public class HUD : IListener {
 		fTimeBetweenWaves = -1;
 	}
 	
-	public override void Update() {	
+	public virtual void Update() {	
 		if (Input.GetKeyDown(KeyCode.Escape))
 		{
 			if (bStoreOpen)
@@ -577,9 +577,9 @@ public class HUD : IListener {
 			}
 			else if (bPaused)
 			{
-				EventSystem.AddEvent(new MyEvent(EventType.Pause, new System.Object[]{false}));
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.PAUSE_GAME, new System.Object[]{false}));
 			}
-			else EventSystem.AddEvent(new MyEvent(EventType.TriggerMainMenu, new System.Object[]{0}));
+			else EventSystem.AddEvent(new MyEvent((int)eEventTypes.MOVE_TO_MENU, new System.Object[]{0}));
 		}
 		
 		deerLeftLabel.text = "x" + NormalLevel.NumberAnimalsLeft();
@@ -633,7 +633,7 @@ public class HUD : IListener {
 				if (fShowLevelEnd > fTimeToShowLevelEnd)
 				{
 					GUIManager.Remove(levelEndLabel);
-					EventSystem.AddEvent(new MyEvent(EventType.NextLevel, new System.Object[]{0}));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.MOVE_TO_NEXT_LEVEL, new System.Object[]{0}));
 					
 					bShowLevelEnd = false;
 				}
@@ -646,11 +646,11 @@ public class HUD : IListener {
 				
 				if (fTimeToShowGameOver < 0)
 				{
-					EventSystem.AddEvent(new MyEvent(EventType.PlaySoundUI, new System.Object[]{null}));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.ENDING_SCOREBOARD, new System.Object[]{null}));
 					
 					GUIManager.Remove(gameoverLabel);
 					bShowGameover = false;
-					EventSystem.AddEvent(new MyEvent(EventType.SetHUDVisibility, new System.Object[]{false}));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.SHOW_HUD, new System.Object[]{false}));
 				}
 			}
 			else if (!bLevelEnded)

@@ -203,7 +203,7 @@ public class InGameStore : MonoBehaviour {
 					// misalign entries.
 					RemoveGUIItems();
 					
-					EventSystem.AddEvent(new MyEvent(MyEventTypes.BUY_MORE_WAVE, new int[1]));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.BOUGHT_MOREWAVES, new int[1]));
 					RemoveStoreItemWithButton(e.userData[0] as StoreItem, e.userData[1] as MasterStoreItem);
 				
 					// ShowTransition is called once directly, not installed as updateFunc. It
@@ -245,7 +245,7 @@ public class InGameStore : MonoBehaviour {
 					RemoveGUIItems();
 					StatisticsManager.PurchaseHealthUpgrade();
 					
-					EventSystem.AddEvent(new MyEvent(MyEventTypes.HEALTH_UPGRADE, new int[] { 100 }));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.ADD_TO_MAX_HEALTH, new int[] { 100 }));
 					// The entry is dropped at max level. Otherwise its price and label move on to
 					// the next upgrade cost.
 					if( StatisticsManager.GetIsHealthUpgradeMax() )

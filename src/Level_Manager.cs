@@ -40,30 +40,30 @@ public class Level_Manager : IListener
         loadingTex = new MyLabel(new Rect(Screen.width/2 - Screen.width*0.1f, Screen.height/2 -Screen.height*0.05f, Screen.width*0.2f, Screen.height*0.1f), string.Empty, loadingImage);
         gameCompleteLabel = new MyLabel(new Rect(Screen.width/2 - buttonHeight*5, Screen.height/2 - (buttonHeight/2)*1.5f, buttonHeight*10, buttonHeight*1.5f), "Game Complete!", Color.red);
         
-        EventSystem.Register(this, myEvents.LEVEL_COMPLETE);
-        EventSystem.Register(this, myEvents.LEVEL_RESTART);
-        EventSystem.Register(this, myEvents.LEVEL_LOAD);
+        EventSystem.Register(this, (int)eEventTypes.MOVE_TO_NEXT_LEVEL);
+        EventSystem.Register(this, (int)eEventTypes.MOVE_TO_MENU);
+        EventSystem.Register(this, (int)eEventTypes.START_LEVEL);
 	}
 
     public virtual void OnDestroy()
     {
-        EventSystem.UnRegister(this, myEvents.LEVEL_COMPLETE);
-        EventSystem.UnRegister(this, myEvents.LEVEL_RESTART);
-        EventSystem.UnRegister(this, myEvents.LEVEL_LOAD);
+        EventSystem.UnRegister(this, (int)eEventTypes.MOVE_TO_NEXT_LEVEL);
+        EventSystem.UnRegister(this, (int)eEventTypes.MOVE_TO_MENU);
+        EventSystem.UnRegister(this, (int)eEventTypes.START_LEVEL);
     }
 
     public override void CheckEvent(MyEvent e)
     {
-        myEvents type = e.type;
-        if (type == myEvents.LEVEL_COMPLETE)
+        int type = e.type;
+        if (type == (int)eEventTypes.MOVE_TO_NEXT_LEVEL)
         {
             LoadNextLevel();
         }
-        else if (type == myEvents.LEVEL_RESTART)
+        else if (type == (int)eEventTypes.MOVE_TO_MENU)
         {
             LoadMenu();
         }
-        else if (type == myEvents.LEVEL_LOAD)
+        else if (type == (int)eEventTypes.START_LEVEL)
         {
             // Expects data[0] to be the level number and data[1] the wave count for that level.
             LoadLevel((int)e.data[0]);// load level .data[0]
@@ -109,7 +109,7 @@ public class Level_Manager : IListener
             if (curLevel > numLevels)
             {
                 GUIManager.Remove(gameCompleteLabel);
-                EventSystem.AddEvent(new MyEvent(myEvents.MENU_GAME_COMPLETE, new Array(new int[] { 0 })));
+                EventSystem.AddEvent(new MyEvent((int)eEventTypes.GAME_OVER, new Array(new int[] { 0 })));
                 curLevel = 0;
             }
             else

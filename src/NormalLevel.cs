@@ -77,12 +77,12 @@ public class NormalLevel : IListener {
 		
 		timeTillZombieSpawn = 0;
 		//puase it for now
-		EventSystem.AddEvent(new MyEvent((int)eEvents.GAME_PAUSED, new bool[1]));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.PAUSE_GAME, new bool[1]));
 		if (backgroundMusic.Length != 0)
-			EventSystem.AddEvent(new MyEvent((int)eEvents.PLAY_SOUND, new AudioClip[]{backgroundMusic[UnityEngine.Random.Range(0, backgroundMusic.Length)]} ));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.CHANGE_BACKGROUND_MUSIC, new AudioClip[]{backgroundMusic[UnityEngine.Random.Range(0, backgroundMusic.Length)]} ));
 		// Music is queued between the two pause events, and the level stays paused until a later
 		// event resumes it.
-		EventSystem.AddEvent(new MyEvent((int)eEvents.GAME_PAUSED, new bool[]{true}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.PAUSE_GAME, new bool[]{true}));
 
 		StatisticsManager.nNumEnemies = BeginingWave.nBaseEnemies;
 		StatisticsManager.SetWaveNumber(1);
@@ -132,25 +132,25 @@ public class NormalLevel : IListener {
 	public virtual void Start()
 	{
 		//register the start control with the event system.
-		EventSystem.Register(this, (int)eEvents.QUIT_GAME);
-		EventSystem.Register(this, (int)eEvents.KILL_ANIMAL);
-		EventSystem.Register(this, (int)eEvents.START_GAME);
-		EventSystem.Register(this, (int)eEvents.POST_GAME);
-		EventSystem.Register(this, (int)eEvents.CONTROL_START);
-		EventSystem.Register(this, (int)eEvents.NEXT_LEVEL);
-		EventSystem.Register(this, (int)eEvents.PAUSE_GAME);
+		EventSystem.Register(this, (int)eEventTypes.MOVE_TO_MENU);
+		EventSystem.Register(this, (int)eEventTypes.ANIMAL_DEAD);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_END);
+		EventSystem.Register(this, (int)eEventTypes.WAVE_BEGIN);
+		EventSystem.Register(this, (int)eEventTypes.NEXT_WAVE);
+		EventSystem.Register(this, (int)eEventTypes.PAUSE_GAME);
 	}
 	
 	
 	public virtual void OnDestroy()
 	{
-		EventSystem.UnRegister(this, (int)eEvents.QUIT_GAME);
-		EventSystem.UnRegister(this, (int)eEvents.KILL_ANIMAL);
-		EventSystem.UnRegister(this, (int)eEvents.START_GAME);
-		EventSystem.UnRegister(this, (int)eEvents.POST_GAME);
-		EventSystem.UnRegister(this, (int)eEvents.CONTROL_START);
-		EventSystem.UnRegister(this, (int)eEvents.NEXT_LEVEL);
-		EventSystem.UnRegister(this, (int)eEvents.PAUSE_GAME);
+		EventSystem.UnRegister(this, (int)eEventTypes.MOVE_TO_MENU);
+		EventSystem.UnRegister(this, (int)eEventTypes.ANIMAL_DEAD);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_END);
+		EventSystem.UnRegister(this, (int)eEventTypes.WAVE_BEGIN);
+		EventSystem.UnRegister(this, (int)eEventTypes.NEXT_WAVE);
+		EventSystem.UnRegister(this, (int)eEventTypes.PAUSE_GAME);
 	}
 	
 
@@ -159,33 +159,33 @@ public class NormalLevel : IListener {
 
 		switch (e.type)
 		{
-			case (int)eEvents.KILL_ANIMAL:
+			case (int)eEventTypes.ANIMAL_DEAD:
 				numKills++;
 				// The kill is counted before _RemoveAnimal runs, so the wave-over check there sees
 				// this kill.
 				_RemoveAnimal( (int)(e.data[0] ) );
-				EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_SCORE, new int[1]));
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.ADD_SCORE, new int[1]));
 				break;
 				
-			case (int)eEvents.QUIT_GAME:
-				EventSystem.AddEvent(new MyEvent((int)eEvents.PLAY_MENU_MUSIC, new int[1]));
+			case (int)eEventTypes.MOVE_TO_MENU:
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.PLAY_BACKGROUND_MUSIC, new int[1]));
 					break;
 						
-			case (int)eEvents.START_GAME:
+			case (int)eEventTypes.LEVEL_BEGIN:
 				break;
 				
-			case (int)eEvents.CONTROL_START:
+			case (int)eEventTypes.WAVE_BEGIN:
 				bStarted = true;
 				MiniMap.SetWorldSize(new Vector2(levelMin.x, levelMin.y), new Vector2(levelMax.x, levelMax.y));
 				break;
 	
-			case (int)eEvents.POST_GAME:
+			case (int)eEventTypes.LEVEL_END:
 				
 				bStarted = false;
 				
 			break;
 			
-			case (int)eEvents.NEXT_LEVEL:
+			case (int)eEventTypes.NEXT_WAVE:
 			
 			// Kill and spawn counters are cleared here, so wave totals never carry over between
 			// waves.
@@ -220,7 +220,7 @@ public class NormalLevel : IListener {
 				
 
 			
-			case (int)eEvents.PAUSE_GAME:
+			case (int)eEventTypes.PAUSE_GAME:
 				bPaused = (bool)e.data[0];
 				break;
 		}
@@ -281,10 +281,10 @@ public class NormalLevel : IListener {
 					}
 					
 					GameObject newAnimal = (GameObject)GameObject.Instantiate(animal, loc.position, animal.transform.rotation);
-					EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_WAYPOINT, new UnityEngine.Object[]{newAnimal, nextPoint}));
-					EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_HEALTH,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyHealth()}));
-					EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_ATTACK,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyAttack()}));
-					EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_REWARD,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyGold()}));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_PATH, new UnityEngine.Object[]{newAnimal, nextPoint}));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_HEALTH,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyHealth()}));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_ATTACK,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyAttack()}));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_GOLD,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyGold()}));
 					spawnIndex[ind]++;
 
 					if (spawnIndex[ind] >= vec.length)
@@ -301,16 +301,16 @@ public class NormalLevel : IListener {
 	{
 		if (numKills >= numEnemies)
 		{
-				EventSystem.AddEvent(new MyEvent((int)eEvents.SHOW_GAME_MESSAGE, new object[]{transform.position, "Wave Over", eTextType.GAMEALERT}));
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.SPAWN_TEXT, new object[]{transform.position, "Wave Over", eTextType.GAMEALERT}));
 				StatisticsManager.SetLevelWaveComplete();	
 				//If all animals are killed and the waves are done change to the next level.
 				if (nCurrentWave + 1  > numberWaves)
 				{
-					EventSystem.AddEvent(new MyEvent((int)eEvents.SHOW_POST_GAME, new object[1]));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.LEVEL_COMPLETE_EFFECT, new object[1]));
 				}
 				else
 				{
-					EventSystem.AddEvent(new MyEvent((int)eEvents.SHOW_NEXT_LEVEL, new int[1]));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.WAVE_END, new int[1]));
 					StatisticsManager.SetWaveNumber(nCurrentWave);
 				}
 		}
@@ -332,10 +332,10 @@ public class NormalLevel : IListener {
 		}
 		
 		GameObject newAnimal = (GameObject)GameObject.Instantiate(t, spawn.position, t.transform.rotation);
-		EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_WAYPOINT, new UnityEngine.Object[]{newAnimal, nextPoint}));
-		EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_HEALTH,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyHealth()}));
-		EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_ATTACK,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyAttack()}));
-		EventSystem.AddEvent(new MyEvent((int)eEvents.ADD_ANIMAL_REWARD,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyGold()}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_PATH, new UnityEngine.Object[]{newAnimal, nextPoint}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_HEALTH,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyHealth()}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_ATTACK,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyAttack()}));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.SET_ENEMY_GOLD,  new System.Object[]{ newAnimal, GameRules.CalculateEnemyGold()}));
 		numSpawned++;
 	}
 

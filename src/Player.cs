@@ -132,7 +132,7 @@ public class Player : IListener
 	{
 	}
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		fHealthMax = StatisticsManager.GetPlayerMaxHealth();
 		fHealth = StatisticsManager.GetPlayerMaxHealth();
@@ -258,7 +258,7 @@ public class Player : IListener
 				AddWeapon(gun);
 	}
 
-	public override void AddWeapon(int ind)
+	public virtual void AddWeapon(int ind)
 	{
 		Weapon weapon = unlockableWeapons[ind];
 		// The weapons array is rebuilt one element longer. weaponButtons gets one push below, so
@@ -304,7 +304,7 @@ public class Player : IListener
 		}, new UnityScript.Lang.Array(this)));
 	}
 
-	public override void Start()
+	public virtual void Start()
 	{
 		bReload = false;
 		bCanCheckInput = true;
@@ -319,7 +319,7 @@ public class Player : IListener
 		Joystick.RegisterJoystickMoved(RotatePlayerBasedOnJoystick);
 	}
 
-	public override void OnDestroy()
+	public virtual void OnDestroy()
 	{
 		EventSystem.UnRegister(this, 1);
 		EventSystem.UnRegister(this, 0);
@@ -342,7 +342,7 @@ public class Player : IListener
 		LevelEnd();
 	}
 
-	public override void RotatePlayerBasedOnJoystick(Vector2 offset)
+	public virtual void RotatePlayerBasedOnJoystick(Vector2 offset)
 	{
 		float speed = 60;
 		// Squaring the offset while keeping its sign gives finer control near the center. An
@@ -372,7 +372,7 @@ public class Player : IListener
 		transform.Rotate(yRot, xRot, 0);
 	}
 
-	public override void RotatePlayerKeyboard()
+	public virtual void RotatePlayerKeyboard()
 	{
 		// Keys turn at 100 degrees per second, a fixed rate, where the joystick turns at up to 60.
 		float speed = 100;
@@ -487,7 +487,7 @@ public class Player : IListener
 		}
 	}
 
-	public override void Hurt()
+	public virtual void Hurt()
 	{
 		if (fHealth <= 0)
 		{
@@ -503,7 +503,7 @@ public class Player : IListener
 		StatisticsManager.fPlayerHealth = fHealth;
 	}
 
-	public override void LevelEnd()
+	public virtual void LevelEnd()
 	{
 		weapons[nWeapon].GunEnd();
 		bCanCheckInput = false;
@@ -514,11 +514,11 @@ public class Player : IListener
 		Joystick.UnRegisterJoystickMoved(RotatePlayerBasedOnJoystick);
 	}
 
-	public override void LevelBegin()
+	public virtual void LevelBegin()
 	{
 	}
 
-	public override void Update()
+	public virtual void Update()
 	{
 		if (bCanCheckInput)
 		{
@@ -584,19 +584,19 @@ public class Player : IListener
 		}
 	}
 
-	public override void OnLevelStart()
+	public virtual void OnLevelStart()
 	{
 		bCanCheckInput = true;
 	}
 
-	public override void OnLevelOver()
+	public virtual void OnLevelOver()
 	{
 		bCanCheckInput = false;
 	}
 
 
 
-	public override void Shoot()
+	public virtual void Shoot()
 	{
 		if (weapons[nWeapon].HasBullets())
 		{
@@ -681,7 +681,7 @@ public class Player : IListener
 		}
 	}
 
-	public override void CheckButtonsMultiTouch()
+	public virtual void CheckButtonsMultiTouch()
 	{
 		int count = buttonAreas.length;
 		for (int i = 0; i < count; i++)
@@ -689,7 +689,7 @@ public class Player : IListener
 		}
 	}
 
-	public override bool TouchInsideArea(Vector2 pos, Rect area)
+	public virtual bool TouchInsideArea(Vector2 pos, Rect area)
 	{
 		// All four edges are compared strictly, so a touch exactly on a border counts as outside.
 		bool inside = pos.x < area.x + area.width;
@@ -708,7 +708,7 @@ public class Player : IListener
 		return inside;
 	}
 
-	public override void UpdateItemsAffectedByAds()
+	public virtual void UpdateItemsAffectedByAds()
 	{
 	}
 }

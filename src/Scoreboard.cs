@@ -71,9 +71,9 @@ public class Scoreboard : IListener
             itemFont = itemFontLarge;
         }
 
-        EventSystem.Register(this, myEvents.LEVEL_END);
-        EventSystem.Register(this, myEvents.MENU_GAME_COMPLETE);
-        EventSystem.Register(this, myEvents.SCOREBOARD_SURVIVAL_END);
+        EventSystem.Register(this, (int)eEventTypes.LEVEL_END);
+        EventSystem.Register(this, (int)eEventTypes.GAME_OVER);
+        EventSystem.Register(this, (int)eEventTypes.ENDING_SCOREBOARD);
         // Layout fields are set in the inspector as percentages of the screen and become pixels
         // here, once; calling Start again would scale them twice.
         size = ConvertToScreen(size);
@@ -106,9 +106,9 @@ public class Scoreboard : IListener
 
     public virtual void OnDestroy()
     {
-        EventSystem.UnRegister(this, myEvents.LEVEL_END);
-        EventSystem.UnRegister(this, myEvents.MENU_GAME_COMPLETE);
-        EventSystem.UnRegister(this, myEvents.SCOREBOARD_SURVIVAL_END);
+        EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_END);
+        EventSystem.UnRegister(this, (int)eEventTypes.GAME_OVER);
+        EventSystem.UnRegister(this, (int)eEventTypes.ENDING_SCOREBOARD);
     }
 
     public virtual void Update()
@@ -182,28 +182,28 @@ public class Scoreboard : IListener
 
     public override void CheckEvent(MyEvent e)
     {
-        myEvents type = e.type;
+        int type = e.type;
         // SCOREBOARD_SURVIVAL is not registered in Start, so this branch runs only if the event
         // reaches this listener some other way.
-        if (type == myEvents.SCOREBOARD_SURVIVAL)
+        if (type == (int)eEventTypes.SCOREBOARD_BEGIN)
         {
             SetupTotalScoreboard();
-            EventSystem.AddEvent(new MyEvent(myEvents.MENU_DISPLAY_TOGGLE, new Array(new bool[] { true })));
+            EventSystem.AddEvent(new MyEvent((int)eEventTypes.STOP_INPUT, new Array(new bool[] { true })));
         }
-        else if (type == myEvents.LEVEL_END)
+        else if (type == (int)eEventTypes.LEVEL_END)
         {
             SetupTotalScoreboard();
-            EventSystem.AddEvent(new MyEvent(myEvents.MENU_DISPLAY_TOGGLE, new Array(new bool[] { true })));
+            EventSystem.AddEvent(new MyEvent((int)eEventTypes.STOP_INPUT, new Array(new bool[] { true })));
         }
-        else if (type == myEvents.MENU_GAME_COMPLETE)
+        else if (type == (int)eEventTypes.GAME_OVER)
         {
-            EventSystem.AddEvent(new MyEvent(myEvents.HUD_DISPLAY_TOGGLE, new Array(new bool[] { false })));
-            EventSystem.AddEvent(new MyEvent(myEvents.MENU_DISPLAY_TOGGLE, new Array(new bool[] { true })));
+            EventSystem.AddEvent(new MyEvent((int)eEventTypes.SHOW_HUD, new Array(new bool[] { false })));
+            EventSystem.AddEvent(new MyEvent((int)eEventTypes.STOP_INPUT, new Array(new bool[] { true })));
         }
-        else if (type == myEvents.SCOREBOARD_SURVIVAL_END)
+        else if (type == (int)eEventTypes.ENDING_SCOREBOARD)
         {
             SetupTotalScoreboard();
-            EventSystem.AddEvent(new MyEvent(myEvents.MENU_DISPLAY_TOGGLE, new Array(new bool[] { true })));
+            EventSystem.AddEvent(new MyEvent((int)eEventTypes.STOP_INPUT, new Array(new bool[] { true })));
         }
     }
 
@@ -213,7 +213,7 @@ public class Scoreboard : IListener
     /// </summary>
     public virtual void ScoreboardEnd()
     {
-        EventSystem.AddEvent(new MyEvent(myEvents.MENU_DISPLAY_TOGGLE, new Array(new bool[] { false })));
+        EventSystem.AddEvent(new MyEvent((int)eEventTypes.STOP_INPUT, new Array(new bool[] { false })));
         int index = 0;
 
         for (index = 0; index < buttonItems.length; ++index)
@@ -230,7 +230,7 @@ public class Scoreboard : IListener
         fadeInItems.Clear();
 
         // Clearing bBegin last stops Update from touching the emptied lists.
-        EventSystem.AddEvent(new MyEvent(myEvents.LEVEL_RESTART, new Array(new int[] { 0 })));
+        EventSystem.AddEvent(new MyEvent((int)eEventTypes.MOVE_TO_MENU, new Array(new int[] { 0 })));
         bBegin = false;
     }
 
@@ -353,7 +353,7 @@ public class Scoreboard : IListener
         this.itemIndex = 0;
 
         // Display scoreboard
-        EventSystem.AddEvent(new MyEvent(myEvents.MENU_DISPLAY_TOGGLE, new Array(new bool[] { true })));
+        EventSystem.AddEvent(new MyEvent((int)eEventTypes.STOP_INPUT, new Array(new bool[] { true })));
 
         // Play sound
         this.audio.Play();

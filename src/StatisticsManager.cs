@@ -119,17 +119,17 @@ public class StatisticsManager : IListener
 		nWave = i;
 		if(!GetIsTrophyComplete("Complete30Waves") && nWave == 30)
 		{
-			EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "Complete30Waves" }));
+			EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "Complete30Waves" }));
 			
 		}
 		
 		if(!GetIsTrophyComplete("Complete50Waves") && nWave == 50)
 		{
-			EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "Complete50Waves" }));
+			EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "Complete50Waves" }));
 		}
 		if(!GetIsTrophyComplete("Complete80Waves") && nWave == 80)
 		{
-			EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "Complete80Waves" }));
+			EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "Complete80Waves" }));
 		}
 	}
 
@@ -188,7 +188,7 @@ public class StatisticsManager : IListener
 	/// Arrays are sized for four guns, so _GunBases must hold no more than four entries or the load
 	/// loop below indexes past them.
 	/// </summary>
-	public override void  Awake (){
+	public virtual void  Awake (){
 		bUnlockedGuns = new bool[4];
 		nUpgradeLevels = new int[4];
 		
@@ -247,24 +247,24 @@ public class StatisticsManager : IListener
 	 /// Every event registered here must also be unregistered in OnDestroy, since this object
 	 /// outlives scene loads.
 	 /// </summary>
-	 public override void  Start (){
+	 public virtual void  Start (){
 		
-		EventSystem.Register(this, (int) Events.TRACE_BULLET);
-		EventSystem.Register(this, (int) Events.LEVEL_DONE_LOADING);
-		EventSystem.Register(this, (int) Events.REGISTER_FIRST_LEVEL);
-		EventSystem.Register(this, (int) Events.ENEMY_OUT_OF_REACH);
-		EventSystem.Register(this, (int) Events.PLAYER_TOOK_DAMAGE);
-		EventSystem.Register(this, (int) Events.ENEMY_DIES);
-		EventSystem.Register(this, (int) Events.LEVELING_UP);
-		EventSystem.Register(this, (int) Events.GAME_OVER);
-		EventSystem.Register(this, (int) Events.ENEMY_DAMAGED);
-		EventSystem.Register(this, (int) Events.WAVE_PASSED);
-		EventSystem.Register(this, (int) Events.PLAYER_SUCCESSIVE_KILL);
-		EventSystem.Register(this, (int) Events.PLAYER_GAINED_MONEY);
-		EventSystem.Register(this, (int) Events.PLAYER_ON_MATURE);
-		EventSystem.Register(this, (int) Events.POWERUP_GIVE);
-		EventSystem.Register(this, (int) Events.PLAYER_GAIN_HEALTH);
-		EventSystem.Register(this, (int) Events.PLAYER_COMPLETE_TROPHY);
+		EventSystem.Register(this, (int) eEventTypes.BULLET_SHOT);
+		EventSystem.Register(this, (int) eEventTypes.LEVEL_BEGIN);
+		EventSystem.Register(this, (int) eEventTypes.START_LEVEL);
+		EventSystem.Register(this, (int) eEventTypes.EXTRA_OBJECT_HIT);
+		EventSystem.Register(this, (int) eEventTypes.TAKE_DAMAGE);
+		EventSystem.Register(this, (int) eEventTypes.ADD_SCORE);
+		EventSystem.Register(this, (int) eEventTypes.WAVE_END);
+		EventSystem.Register(this, (int) eEventTypes.GAME_OVER);
+		EventSystem.Register(this, (int) eEventTypes.ANIMAL_HIT_WHILE_ALIVE);
+		EventSystem.Register(this, (int) eEventTypes.NEXT_WAVE);
+		EventSystem.Register(this, (int) eEventTypes.ANIMAL_DEAD);
+		EventSystem.Register(this, (int) eEventTypes.GAIN_GOLD);
+		EventSystem.Register(this, (int) eEventTypes.BOUGHT_MOREWAVES);
+		EventSystem.Register(this, (int) eEventTypes.BOUGHT_GOLD);
+		EventSystem.Register(this, (int) eEventTypes.ADD_TO_MAX_HEALTH);
+		EventSystem.Register(this, (int) eEventTypes.TROPHY_COMPLETE);
 		
 		CalculateAdHeight();
 	}
@@ -273,31 +273,31 @@ public class StatisticsManager : IListener
 		return !bHaveAdBanner;
 	}
 	
-	 public override void  Reset (){
+	 public virtual void  Reset (){
 		CalculateAdHeight();	
 	}
 	
-	 public override void  OnLevelWasLoaded (){
+	 public virtual void  OnLevelWasLoaded (){
 		CalculateAdHeight();	
 	}
 	
-	 public override void  OnDestroy (){
-		EventSystem.UnRegister(this, (int) Events.TRACE_BULLET);
-		EventSystem.UnRegister(this, (int) Events.LEVEL_DONE_LOADING);
-		EventSystem.UnRegister(this, (int) Events.REGISTER_FIRST_LEVEL);	
-		EventSystem.UnRegister(this, (int) Events.ENEMY_OUT_OF_REACH);
-		EventSystem.UnRegister(this, (int) Events.PLAYER_TOOK_DAMAGE);
-		EventSystem.UnRegister(this, (int) Events.ENEMY_DIES);
-		EventSystem.UnRegister(this, (int) Events.LEVELING_UP);
-		EventSystem.UnRegister(this, (int) Events.GAME_OVER);
-		EventSystem.UnRegister(this, (int) Events.ENEMY_DAMAGED);
-		EventSystem.UnRegister(this, (int) Events.WAVE_PASSED);
-		EventSystem.UnRegister(this, (int) Events.PLAYER_SUCCESSIVE_KILL);
-		EventSystem.UnRegister(this, (int) Events.PLAYER_GAINED_MONEY);
-		EventSystem.UnRegister(this, (int) Events.PLAYER_ON_MATURE);
-		EventSystem.UnRegister(this, (int) Events.POWERUP_GIVE);
-		EventSystem.UnRegister(this, (int) Events.PLAYER_GAIN_HEALTH);
-		EventSystem.UnRegister(this, (int) Events.PLAYER_COMPLETE_TROPHY);
+	 public virtual void  OnDestroy (){
+		EventSystem.UnRegister(this, (int) eEventTypes.BULLET_SHOT);
+		EventSystem.UnRegister(this, (int) eEventTypes.LEVEL_BEGIN);
+		EventSystem.UnRegister(this, (int) eEventTypes.START_LEVEL);	
+		EventSystem.UnRegister(this, (int) eEventTypes.EXTRA_OBJECT_HIT);
+		EventSystem.UnRegister(this, (int) eEventTypes.TAKE_DAMAGE);
+		EventSystem.UnRegister(this, (int) eEventTypes.ADD_SCORE);
+		EventSystem.UnRegister(this, (int) eEventTypes.WAVE_END);
+		EventSystem.UnRegister(this, (int) eEventTypes.GAME_OVER);
+		EventSystem.UnRegister(this, (int) eEventTypes.ANIMAL_HIT_WHILE_ALIVE);
+		EventSystem.UnRegister(this, (int) eEventTypes.NEXT_WAVE);
+		EventSystem.UnRegister(this, (int) eEventTypes.ANIMAL_DEAD);
+		EventSystem.UnRegister(this, (int) eEventTypes.GAIN_GOLD);
+		EventSystem.UnRegister(this, (int) eEventTypes.BOUGHT_MOREWAVES);
+		EventSystem.UnRegister(this, (int) eEventTypes.BOUGHT_GOLD);
+		EventSystem.UnRegister(this, (int) eEventTypes.ADD_TO_MAX_HEALTH);
+		EventSystem.UnRegister(this, (int) eEventTypes.TROPHY_COMPLETE);
 	}
 	
 	 static public int GetHighscore(){
@@ -338,22 +338,22 @@ public class StatisticsManager : IListener
 		switch (e.type){
 			
 			
-		case (int) Events.LEVELING_UP:
+		case (int) eEventTypes.WAVE_END:
 			UpdateHighscore();	
 			break;
 			
-		case (int) Events.LEVEL_DONE_LOADING:
+		case (int) eEventTypes.LEVEL_BEGIN:
 		print("hit level begin, shouldnt be here");
 			break;
 			
-		case (int) Events.REGISTER_FIRST_LEVEL:
+		case (int) eEventTypes.START_LEVEL:
 			int nlevel = RuntimeServices.UnboxInt32(e.data[0]);
 			ResetLevelData(nlevel);
 			
 			
 			break;
 			
-		case (int) Events.TRACE_BULLET:
+		case (int) eEventTypes.BULLET_SHOT:
 			
 			
 			IncrementShotsFired();
@@ -362,7 +362,7 @@ public class StatisticsManager : IListener
 			
 		// Highscore is saved before the counters are cleared, because the final score depends on
 		// current-level score and accuracy.
-		case (int) Events.GAME_OVER:
+		case (int) eEventTypes.GAME_OVER:
 			UpdateHighscore();	
 			nCurrentLevelScore = 0;
 			nLevel = 0;
@@ -373,34 +373,34 @@ public class StatisticsManager : IListener
 			
 			break;
 			
-		case (int) Events.ENEMY_OUT_OF_REACH:
+		case (int) eEventTypes.EXTRA_OBJECT_HIT:
 			break;
 
 
-		case (int) Events.ENEMY_DAMAGED:
+		case (int) eEventTypes.ANIMAL_HIT_WHILE_ALIVE:
 			
 			IncrementShotsHit();
 			break;
 			
-		case (int) Events.ENEMY_DIES:
+		case (int) eEventTypes.ADD_SCORE:
 			
 			
 			// The enemy's gold value in data[0] is added to the score, not to nGold; gold arrives
 			// through PLAYER_GAINED_MONEY.
 			int gold = RuntimeServices.UnboxInt32(e.data[0]);
 			nCurrentLevelScore += gold;
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_SCORED, new int[]{ nCurrentLevelScore }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.HUD_UPDATE_SCORE, new int[]{ nCurrentLevelScore }));
 			
 			UpdateHighscore();
 			
 			break;
 			
-		case (int) Events.PLAYER_ON_MATURE:
+		case (int) eEventTypes.BOUGHT_MOREWAVES:
 			bMoreWaves = true;
 			PlayerPrefs.SetInt("MoreWaves",1);
 			break;
 			
-		case (int) Events.PLAYER_SUCCESSIVE_KILL:
+		case (int) eEventTypes.ANIMAL_DEAD:
 			
 			
 			// Update adds frame time to timeBetweenKills, so a kill within MAX_TIME_BETWEEN_KILLS
@@ -413,17 +413,17 @@ public class StatisticsManager : IListener
 			switch (successiveKills){
 				
 			case 2:
-				EventSystem.AddEvent(new MyEvent ((int) Events.ADD_TEXT_2D, new object[]{ transform.position, "DOUBLE KILL", eTextType.GAMEALERT }));
+				EventSystem.AddEvent(new MyEvent ((int) eEventTypes.SPAWN_TEXT, new object[]{ transform.position, "DOUBLE KILL", eTextType.GAMEALERT }));
 		
 				break;
 			
 			case 3:
-				EventSystem.AddEvent(new MyEvent ((int) Events.ADD_TEXT_2D, new object[]{ transform.position, "MULTI KILL", eTextType.GAMEALERT }));
+				EventSystem.AddEvent(new MyEvent ((int) eEventTypes.SPAWN_TEXT, new object[]{ transform.position, "MULTI KILL", eTextType.GAMEALERT }));
 	
 				break;
 				
 			case 8:
-				EventSystem.AddEvent(new MyEvent ((int) Events.ADD_TEXT_2D, new object[]{ transform.position, "UNSTOPPABLE KILL", eTextType.GAMEALERT }));
+				EventSystem.AddEvent(new MyEvent ((int) eEventTypes.SPAWN_TEXT, new object[]{ transform.position, "UNSTOPPABLE KILL", eTextType.GAMEALERT }));
 	
 			break;
 				
@@ -446,25 +446,25 @@ public class StatisticsManager : IListener
 			// stored flag stops repeats.
 			if(!GetIsTrophyComplete("100Kills") && nTotalKills >= 100)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "100Kills" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "100Kills" }));
 				
 			}
 			
 			if(!GetIsTrophyComplete("500Kills") && nTotalKills >= 500)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "500Kills" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "500Kills" }));
 			}
 			if(!GetIsTrophyComplete("2000Kills") && nTotalKills >= 2000)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "2000Kills" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "2000Kills" }));
 			}
 			
 			break;
 			
-			case (int) Events.WAVE_PASSED:
+			case (int) eEventTypes.NEXT_WAVE:
 			break;
 			
-			case (int) Events.PLAYER_GAINED_MONEY:
+			case (int) eEventTypes.GAIN_GOLD:
 				
 			int gold2 = RuntimeServices.UnboxInt32(e.data[0]);
 			
@@ -472,23 +472,23 @@ public class StatisticsManager : IListener
 			PlayerPrefs.SetInt("nGold", nGold);
 			if(!GetIsTrophyComplete("50kGold") && nGold >= 50000)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "50kGold" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "50kGold" }));
 				
 			}
 			
 			if(!GetIsTrophyComplete("200kGold") && nGold >= 200000)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "200kGold" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "200kGold" }));
 			}
 			if(!GetIsTrophyComplete("1mGold") && nGold >= 1000000)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "1mGold" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "1mGold" }));
 			}
 			break;
 			
 			// Same gold handling and trophy thresholds as PLAYER_GAINED_MONEY; the two cases must
 			// be kept in step.
-			case (int) Events.POWERUP_GIVE:
+			case (int) eEventTypes.BOUGHT_GOLD:
 				
 			int gold3 = RuntimeServices.UnboxInt32(e.data[0]);
 			nGold += gold3;
@@ -496,23 +496,23 @@ public class StatisticsManager : IListener
 			PlayerPrefs.SetInt("nGold", nGold);
 			if(!GetIsTrophyComplete("50kGold") && nGold >= 50000)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "50kGold" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "50kGold" }));
 				
 			}
 			
 			if(!GetIsTrophyComplete("200kGold") && nGold >= 200000)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "200kGold" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "200kGold" }));
 			}
 			if(!GetIsTrophyComplete("1mGold") && nGold >= 1000000)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "1mGold" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "1mGold" }));
 			}
 			
 			break;
 			
 			
-		case (int) Events.PLAYER_GAIN_HEALTH:
+		case (int) eEventTypes.ADD_TO_MAX_HEALTH:
 			
 			int health = RuntimeServices.UnboxInt32(e.data[0]);
 			
@@ -521,26 +521,26 @@ public class StatisticsManager : IListener
 			
 			if(!GetIsTrophyComplete("200Health") && nPlayerMaxHealth >= 200)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "200Health" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "200Health" }));
 				
 			}
 			
 			if(!GetIsTrophyComplete("500Health") && nPlayerMaxHealth >= 500)
 			{
-				EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "500Health" }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "500Health" }));
 			}
 			break;
 			// Every trophy path ends here, which stores the flag under the trophy name and shows
 			// the unlocked message.
-			case (int) Events.PLAYER_COMPLETE_TROPHY:
+			case (int) eEventTypes.TROPHY_COMPLETE:
 			
 				SetTrophyComplete((string) RuntimeServices.Coerce(e.data[0], typeof(string)));
-				EventSystem.AddEvent(new MyEvent( (int) Events.ADD_TEXT_2D, new object[]{ transform.position, "Achievement Unlocked", eTextType.ACHIEVEMENT }));
+				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.SPAWN_TEXT, new object[]{ transform.position, "Achievement Unlocked", eTextType.ACHIEVEMENT }));
 		break;
 		}
 	}
 	
-	 public override void  Update (){
+	 public virtual void  Update (){
 		timeBetweenKills += Time.deltaTime;
 	}
 	
@@ -702,8 +702,8 @@ public class StatisticsManager : IListener
 	 static public void  BuyGun ( int ngun  ){
 		bUnlockedGuns[ngun] = true;
 		PlayerPrefs.SetInt("Unlock_" + GunBases[ngun].szName, 1);
-		EventSystem.AddEvent( new MyEvent((int) Events.PLAYER_GUN_BOUGHT, new int[]{ ngun }));
-		EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "Bought" + GunBases[ngun].szName }));
+		EventSystem.AddEvent( new MyEvent((int) eEventTypes.UNLOCKED_WEAPON, new int[]{ ngun }));
+		EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "Bought" + GunBases[ngun].szName }));
 	}
 	
 	 /// <summary>
@@ -718,7 +718,7 @@ public class StatisticsManager : IListener
 		{
 			
 			
-			EventSystem.AddEvent(new MyEvent( (int) Events.PLAYER_COMPLETE_TROPHY, new string[]{ "UpgradeMax" + GunBases[ngun].szName }));
+			EventSystem.AddEvent(new MyEvent( (int) eEventTypes.TROPHY_COMPLETE, new string[]{ "UpgradeMax" + GunBases[ngun].szName }));
 		}
 		
 	}

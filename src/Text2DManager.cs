@@ -22,16 +22,16 @@ public class Text2DManager : IListener
 
 	private UnityScript.Lang.Array items;
 
-	public override void  Awake() {
+	public virtual void  Awake() {
 		UnityEngine.Object.DontDestroyOnLoad(this);
 	}
 
-	public override void  Start() {
-		EventSystem.Register(this, (int) Events.ADD_TEXT_2D);
+	public virtual void  Start() {
+		EventSystem.Register(this, (int) eEventTypes.SPAWN_TEXT);
 	}
 
-	public override void  OnDestroy() {
-		EventSystem.UnRegister(this, (int) Events.ADD_TEXT_2D);
+	public virtual void  OnDestroy() {
+		EventSystem.UnRegister(this, (int) eEventTypes.SPAWN_TEXT);
 	}
 
 
@@ -44,7 +44,7 @@ public class Text2DManager : IListener
 		// event type, pos, text, type of text
 		switch (e.type){
 		
-		case (int) Events.ADD_TEXT_2D:
+		case (int) eEventTypes.SPAWN_TEXT:
 			
 			// data holds the world position, the text and the text type, in that order.
 			Vector3 pos = (Vector3) e.data[0];
@@ -139,7 +139,7 @@ public class Text2DManager : IListener
 		
 		
 	}
-	public override void  Update() {
+	public virtual void  Update() {
 		Text2DManager.Item curItem = null;
 		
 		for(int i = 0; i < items.length; i ++)

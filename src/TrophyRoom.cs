@@ -258,19 +258,19 @@ public class TrophyRoom : IListener {
 			ShowGUIItems();
 		}), new int[1]);
 		
-		EventSystem.Register(this, (int)eEvents.STORE_ITEM_BOUGHT);			
+		EventSystem.Register(this, (int)eEventTypes.TROPHY_COMPLETE);			
 	}		
 	
 	public virtual void OnDestroy()
 	{
-		EventSystem.UnRegister(this, (int)eEvents.STORE_ITEM_BOUGHT);			
+		EventSystem.UnRegister(this, (int)eEventTypes.TROPHY_COMPLETE);			
 	}
 	
 	public override void CheckEvent(MyEvent e)
 	{
 		switch (e.type)
 		{
-			case (int)eEvents.STORE_ITEM_BOUGHT:
+			case (int)eEventTypes.TROPHY_COMPLETE:
 				UnlockTrophy((string)e.data[0]);
 				break;
 		}

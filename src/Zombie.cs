@@ -169,7 +169,7 @@ public class Zombie : IListener
 		attackDamage = 5f;
 	}
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(transform);
 		while (enumerator.MoveNext())
@@ -301,7 +301,7 @@ public class Zombie : IListener
 	/// Scales from base values, so repeated calls do not compound. Minutes squared times 0.25,
 	/// capped at 1.5: after 1 minute 1.25, after 2 minutes 1 + 4*0.25 = 2 which is capped to 1.5.
 	/// </summary>
-	public override void SetupDifficulty()
+	public virtual void SetupDifficulty()
 	{
 		moveSpeed = oldSpeed;
 		fHealth = oldHealth;
@@ -319,7 +319,7 @@ public class Zombie : IListener
 	/// Sends score, kill, gold and floating-text events; a headshot doubles nScore before it is
 	/// reported, so the score text shows the doubled value.
 	/// </summary>
-	public override void Die(bool headshot)
+	public virtual void Die(bool headshot)
 	{
 		MiniMap.RemoveEnemy(transform);
 		if (headshot)
@@ -367,7 +367,7 @@ public class Zombie : IListener
 	/// Raises the blast event with this zombie's radius and damage and removes the zombie at once,
 	/// so no death animation plays.
 	/// </summary>
-	public override void Explode()
+	public virtual void Explode()
 	{
 		EventSystem.AddEvent(new MyEvent(2, new object[3] { transform.position, fRadius, attackDamage }));
 		EventSystem.AddEvent(new MyEvent(39, new object[3] { transform.position, fRadius, attackDamage }));
@@ -375,7 +375,7 @@ public class Zombie : IListener
 		UnityEngine.Object.Destroy(gameObject);
 	}
 
-	public override void OnDestroy()
+	public virtual void OnDestroy()
 	{
 		EventSystem.UnRegister(this, 21);
 		EventSystem.UnRegister(this, 24);
@@ -565,7 +565,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void Update()
+	public virtual void Update()
 	{
 		if (!bPaused)
 		{
@@ -625,7 +625,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void Walk()
+	public virtual void Walk()
 	{
 		transform.Translate(Vector3.forward * Time.deltaTime * moveSpeed);
 		// Attack starts only when not frozen by a hit; the zombie is snapped to exactly
@@ -637,7 +637,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void WalkIn()
+	public virtual void WalkIn()
 	{
 		fMaxStateTime = UnityEngine.Random.Range(5, 15);
 		fStateTime = 0f;
@@ -648,11 +648,11 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void WalkOut()
+	public virtual void WalkOut()
 	{
 	}
 
-	public override void Run()
+	public virtual void Run()
 	{
 		transform.Translate(Vector3.forward * Time.deltaTime * runSpeed);
 		if (NearCamera() && fHitTime == 0f)
@@ -662,7 +662,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void RunIn()
+	public virtual void RunIn()
 	{
 		fMaxStateTime = UnityEngine.Random.Range(2, 4);
 		fStateTime = 0f;
@@ -673,7 +673,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void RunOut()
+	public virtual void RunOut()
 	{
 	}
 
@@ -681,7 +681,7 @@ public class Zombie : IListener
 	/// After the one-second death timer the object is destroyed either way; the drop branch resets
 	/// state first.
 	/// </summary>
-	public override void Dead()
+	public virtual void Dead()
 	{
 		fStateTime += Time.deltaTime;
 		if (fStateTime <= fMaxStateTime)
@@ -701,7 +701,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void DeadIn()
+	public virtual void DeadIn()
 	{
 		fMaxStateTime = 1f;
 		fStateTime = 0f;
@@ -713,7 +713,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void DeadOut()
+	public virtual void DeadOut()
 	{
 		transform.root.localScale = originalScale;
 	}
@@ -721,7 +721,7 @@ public class Zombie : IListener
 	/// <summary>
 	/// Changing to the current state is a no-op, so the entry method does not rerun.
 	/// </summary>
-	public override void ChangeState(eAnimalState newState)
+	public virtual void ChangeState(eAnimalState newState)
 	{
 		if ((int)newState == nState)
 		{
@@ -754,7 +754,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override bool NearCamera()
+	public virtual bool NearCamera()
 	{
 		Vector3 copy = transform.position;
 		copy.y = 0f;
@@ -768,7 +768,7 @@ public class Zombie : IListener
 		return true;
 	}
 
-	public override Vector3 GetAttackLocation()
+	public virtual Vector3 GetAttackLocation()
 	{
 		Vector3 val = endPoint - transform.forward * attackDistance;
 		val.y = transform.position.y;
@@ -778,7 +778,7 @@ public class Zombie : IListener
 	/// <summary>
 	/// Exploders detonate on arrival instead of entering the attack loop.
 	/// </summary>
-	public override void AttackIn()
+	public virtual void AttackIn()
 	{
 		if (!isExploder)
 		{
@@ -796,7 +796,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void Attack()
+	public virtual void Attack()
 	{
 		timeTillAttack += Time.deltaTime;
 		// Damage event fires once each time more than attackInterval seconds have built up, then
@@ -814,7 +814,7 @@ public class Zombie : IListener
 		}
 	}
 
-	public override void AttackOut()
+	public virtual void AttackOut()
 	{
 	}
 }

@@ -11,5 +11,8 @@ public enum eTextType
 	GOLD = 1,
 	TIME = 2,
 	GAMEALERT = 3,
-	ACHIEVEMENT = 4
+	ACHIEVEMENT = 4,
+	CHALLENGE = 5,
+	FEEDBACK = 6,
+	POWERUP = 7
 }
