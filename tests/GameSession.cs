@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The game started as a player starts it (the host program), driven by its typed commands.
+/// </summary>
+public sealed class GameSession : IDisposable
+{
+	private readonly Process process;
+	public readonly string Prefs;
+
+	public GameSession(string scene = "Boot", string prefs = null, params string[] extra)
+	{
+		Prefs = prefs ?? Path.Combine(Path.GetTempPath(), "zd-" + Guid.NewGuid().ToString("N") + ".prefs");
+		ProcessStartInfo info = new ProcessStartInfo("dotnet")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "host.dll"), "--scene", scene, "--prefs", Prefs })
+			info.ArgumentList.Add(a);
+		foreach (string a in extra)
+			info.ArgumentList.Add(a);
+		process = Process.Start(info);
+		process.ErrorDataReceived += (s, e) => { };
+		process.BeginErrorReadLine();
+	}
+
+	public void Send(string command)
+	{
+		process.StandardInput.WriteLine(command);
+	}
+
+	/// <summary>The last frame's screen record; fails on any script exception.</summary>
+	public Screen Show()
+	{
+		Send("show");
+		List<string> lines = new List<string>();
+		string line;
+		while ((line = process.StandardOutput.ReadLine()) != null && line != "end")
+			lines.Add(line);
+		Assert.True(line == "end", "the game ended early:\n" + string.Join("\n", lines));
+		Screen screen = new Screen(lines);
+		Assert.DoesNotContain(lines, l => l.StartsWith("error "));
+		return screen;
+	}
+
+	public void Click(string buttonText)
+	{
+		Screen s = Show();
+		float[] c = s.Centre("button", buttonText);
+		Send("click " + c[0].ToString(CultureInfo.InvariantCulture) + " " + c[1].ToString(CultureInfo.InvariantCulture));
+	}
+
+	/// <summary>Ends the session and returns what the game printed after the last show.</summary>
+	public string Quit()
+	{
+		Send("quit");
+		string rest = process.StandardOutput.ReadToEnd();
+		process.WaitForExit();
+		return rest;
+	}
+
+	public void Dispose()
+	{
+		if (!process.HasExited)
+		{
+			try { process.StandardInput.WriteLine("quit"); } catch (IOException) { }
+			if (!process.WaitForExit(5000))
+				process.Kill();
+		}
+	}
+}
+
+public sealed class Screen
+{
+	public readonly List<string> Lines;
+
+	public Screen(List<string> lines)
+	{
+		Lines = lines;
+	}
+
+	public string Scene { get { return Lines[0].Split(' ')[1]; } }
+
+	public string Text { get { return string.Join("\n", Lines); } }
+
+	public bool Has(string kind, string text)
+	{
+		return Find(kind, text) != null;
+	}
+
+	/// <summary>The first record of that kind whose text or texture holds the given text.</summary>
+	public string Find(string kind, string text)
+	{
+		foreach (string l in Lines)
+			if (l.StartsWith(kind + " ") && (l.Contains("\"" + text + "\"") || l.Contains("tex=" + text)))
+				return l;
+		return null;
+	}
+
+	public float[] Centre(string kind, string text)
+	{
+		string line = Find(kind, text);
+		Assert.True(line != null, "no " + kind + " \"" + text + "\" on screen:\n" + Text);
+		Match m = Regex.Match(line, @"\[(-?\d+),(-?\d+),(\d+),(\d+)\]");
+		float x = float.Parse(m.Groups[1].Value), y = float.Parse(m.Groups[2].Value);
+		return new[] { x + float.Parse(m.Groups[3].Value) / 2, y + float.Parse(m.Groups[4].Value) / 2 };
+	}
+}
