@@ -92,6 +92,8 @@ public class EndlessLevel : IListener {
 		timeTillRandomAnimalSpawnsMax = 30;
 		// Random first offset so the random-spawn timer does not start at a fixed phase.
 		timeTillRandomAnimalSpawns = UnityEngine.Random.Range(0.0f, timeTillRandomAnimalSpawnsMax);
+		// The minimap places its markers through this camera, as NormalLevel hands it its own.
+		MiniMap.SetCamera(Camera.main);
 	}
 
 	public virtual void Start ()

@@ -220,7 +220,10 @@ namespace UnityEngine
 			clone.transform.rotation = rotation;
 			foreach (KeyValuePair<Object, Object> pair in map)
 				if (pair.Key is Component && !(pair.Key is Transform))
+				{
 					CopyFields((Component)pair.Key, (Component)pair.Value, map);
+					((Component)pair.Value).CopyState((Component)pair.Key);
+				}
 			foreach (Component c in fresh)
 				if (!c.destroyed && c.gameObject.active)
 					Call(c, "Awake");

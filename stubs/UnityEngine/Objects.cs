@@ -194,6 +194,11 @@ namespace UnityEngine
 		{
 			return gameObject.GetComponent<T>();
 		}
+
+		/// <summary>Copies what Unity serializes beyond the public fields (clips, materials) into a clone.</summary>
+		internal virtual void CopyState(Component original)
+		{
+		}
 	}
 
 	public class Behaviour : Component

@@ -230,6 +230,12 @@ namespace UnityEngine
 			states.Add(new AnimationState { name = name, length = clip.length, wrapMode = clip.wrapMode });
 		}
 
+		internal override void CopyState(Component original)
+		{
+			foreach (AnimationState s in ((Animation)original).states)
+				states.Add(new AnimationState { name = s.name, length = s.length, speed = s.speed, wrapMode = s.wrapMode });
+		}
+
 		public AnimationState this[string name]
 		{
 			get { return states.Find(s => s.name == name); }
@@ -378,6 +384,12 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		private Material instance;
+
+		internal override void CopyState(Component original)
+		{
+			Material m = ((Renderer)original).material;
+			instance = new Material { name = m.name, color = m.color, mainTexture = m.mainTexture, mainTextureOffset = m.mainTextureOffset };
+		}
 
 		public Material material
 		{
