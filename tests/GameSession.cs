@@ -53,11 +53,18 @@ public sealed class GameSession : IDisposable
 		return screen;
 	}
 
-	public void Click(string buttonText)
+	/// <summary>Clicks the centre of the first shown record of that kind with that text or texture.</summary>
+	public void Click(string text, string kind = "button")
 	{
-		Screen s = Show();
-		float[] c = s.Centre("button", buttonText);
+		float[] c = Show().Centre(kind, text);
 		Send("click " + c[0].ToString(CultureInfo.InvariantCulture) + " " + c[1].ToString(CultureInfo.InvariantCulture));
+	}
+
+	public static string WritePrefs(params string[] lines)
+	{
+		string path = Path.Combine(Path.GetTempPath(), "zd-" + Guid.NewGuid().ToString("N") + ".prefs");
+		File.WriteAllLines(path, lines);
+		return path;
 	}
 
 	/// <summary>Ends the session and returns what the game printed after the last show.</summary>
