@@ -167,6 +167,9 @@ public static class Program
 			}
 			Console.WriteLine(s);
 		}
+		AudioSource music = Scenes.managers.audio;
+		if (music.clip != null)
+			Console.WriteLine("music " + music.clip.name + (music.isPlaying ? " playing" : ""));
 		foreach (string a in AudioSource.Log)
 			Console.WriteLine("audio " + a);
 		AudioSource.Log.Clear();

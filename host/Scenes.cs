@@ -7,7 +7,7 @@ using UnityEngine;
 
 public static class Scenes
 {
-	private static GameObject managers;
+	public static GameObject managers;
 
 	public static void Register()
 	{
@@ -79,7 +79,7 @@ public static class Scenes
 	{
 		if (managers != null)
 			return;
-		managers = Obj("Managers", null, Vector3.zero);
+		managers = Obj("Managers", null, new Vector3(0, 2, 20));
 		GameObject m = managers;
 		m.AddComponent<AudioSource>().loop = true;
 		m.AddComponent<EventSystem>();
@@ -286,7 +286,7 @@ public static class Scenes
 	{
 		cam.gameObject.AddComponent<AudioSource>();
 		Player p = cam.gameObject.AddComponent<Player>();
-		p.weapons = new[] { Gun(cam.transform, "Pistol", -1, 8, 50) };
+		p.weapons = new[] { Gun(cam.transform, "Pistol", -1, 8, 60) };
 		p.unlockableWeapons = new Weapon[4];
 		int[] clip = { 30, 10, 20, 25 };
 		for (int i = 0; i < 4; i++)
@@ -331,7 +331,9 @@ public static class Scenes
 
 		GameObject barrel = Obj("Barrel", null, new Vector3(6, 0, 25));
 		barrel.tag = "Explosive";
-		barrel.AddComponent<BoxCollider>().size = new Vector3(1.5f, 4, 1.5f);
+		BoxCollider box = barrel.AddComponent<BoxCollider>();
+		box.center = new Vector3(0, 2, 0);
+		box.size = new Vector3(1.5f, 4, 1.5f);
 		Explosive2 ex = barrel.AddComponent<Explosive2>();
 		ex.explosionEffect = explosionEffect;
 
@@ -368,7 +370,7 @@ public static class Scenes
 		GameObject exploder = ZombiePrefab("Exploder", true, blood, explosion);
 
 		LevelWave wave = new LevelWave();
-		wave.unlockedSpawnPoints = new[] { Route("SpawnLeft", -12, 60), Route("SpawnRight", 12, 60) };
+		wave.unlockedSpawnPoints = new[] { Route("SpawnLeft", -3.494f, 60), Route("SpawnRight", 3.494f, 60) };
 		wave.lockedSpawnPoints = new[] { new SpawnPoints { loc = new[] { Route("SpawnFar", 0, 90) }, nWaveToUnlock = 2, newEnemies = new[] { brute } } };
 		wave.nBaseEnemies = 2 + level;
 		wave.enemies = new[] { zombie };
@@ -379,7 +381,7 @@ public static class Scenes
 		wave.randomChanceEnemies = new[] { exploder };
 		wave.fBaseRandomEnemySpawnRate = 15;
 
-		NormalLevel nl = Obj("Level", null, Vector3.zero).AddComponent<NormalLevel>();
+		NormalLevel nl = Obj("Level", null, new Vector3(0, 2, 20)).AddComponent<NormalLevel>();
 		nl.BeginingWave = wave;
 		nl.setsOfEnemies = new LevelWave[0];
 		nl.backgroundMusic = new[] { Clip("Level" + level + "Music") };

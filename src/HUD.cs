@@ -465,7 +465,9 @@ public class HUD : IListener {
 		GUIManager.Add(scoreLabel, 0, TextAnchor.MiddleLeft, scoreFont);
 		GUIManager.Add(highscoreLabel, 0, TextAnchor.MiddleLeft, scoreFont);
 		GUIManager.Add(scoreTex);
-		GUIManager.Add(pauseButton);
+		// While paused the play button holds this spot; the pause button comes back on resume.
+		if (!bPaused)
+			GUIManager.Add(pauseButton);
 		GUIManager.Add(waveCounter, 0, TextAnchor.MiddleLeft, scoreFont);
 		
 		GUIManager.Add(deerLeftTexture);

@@ -246,6 +246,7 @@ public class Weapon
 		
 		scope = zoomOutScope;
 		GUIManager.Add(scope);
+		GUIManager.Add(zoomButton);
 		if(shouldReload)
 			GUIManager.Add(reloadtex);
 		

@@ -537,9 +537,9 @@ public class Zombie : IListener
 			}
 			break;
 		case 34:
-			// Non-null data pauses, null resumes; every animation state is toggled so clips hold
+			// data[0] true pauses, false resumes; every animation state is toggled so clips hold
 			// their current frame.
-			if (e.data != null)
+			if (RuntimeServices.UnboxBoolean(e.data[0]))
 			{
 				bPaused = true;
 				IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(animationNode);

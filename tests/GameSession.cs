@@ -123,3 +123,41 @@ public sealed class Screen
 		return new[] { x + float.Parse(m.Groups[3].Value) / 2, y + float.Parse(m.Groups[4].Value) / 2 };
 	}
 }
+
+/// <summary>Plays a level as a player would: turns one key step towards the nearest zombie and shoots.</summary>
+public static class Fighter
+{
+	public static Screen Fight(GameSession game, System.Func<Screen, bool> until, int rounds = 400)
+	{
+		for (int i = 0; i < rounds; i++)
+		{
+			Screen s = game.Show();
+			if (until(s))
+				return s;
+			float bestD = float.MaxValue, bestX = 480;
+			foreach (string l in s.Lines)
+			{
+				Match m = Regex.Match(l, @"^sees (Zombie|Brute|Exploder)\(Clone\) tag=Deer x=(-?\d+) y=-?\d+ d=([\d.]+)");
+				if (m.Success && float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture) < bestD)
+				{
+					bestD = float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture);
+					bestX = float.Parse(m.Groups[2].Value);
+				}
+			}
+			if (bestD == float.MaxValue)
+			{
+				game.Send("frames 10");
+				continue;
+			}
+			if (bestX < 470)
+				game.Send("hold A 1");
+			else if (bestX > 490)
+				game.Send("hold D 1");
+			float[] shoot = s.Centre("button", s.Has("button", "Shoot") ? "Shoot" : "Reload");
+			game.Send("click " + shoot[0] + " " + shoot[1]);
+			game.Send("frames 4");
+		}
+		Assert.Fail("the fight did not reach its end in " + rounds + " rounds");
+		return null;
+	}
+}

@@ -339,8 +339,7 @@ namespace UnityEngine
 
 		public void Stop()
 		{
-			if (isPlaying)
-				Log.Add(name + " stops " + clip.name);
+			Log.Add(name + " stops " + (clip == null ? "nothing" : clip.name));
 			isPlaying = false;
 		}
 
