@@ -165,6 +165,9 @@ public static class Program
 					s += " offset=" + m.mainTextureOffset;
 				s += " color=" + m.color + " scale=" + go.transform.localScale;
 			}
+			foreach (Transform child in go.transform)
+				if (child.renderer != null)
+					s += " " + child.name + "=" + child.localScale.x.ToString("0.##") + (child.gameObject.active ? "" : "(hidden)");
 			Console.WriteLine(s);
 		}
 		AudioSource music = Scenes.managers.audio;

@@ -260,8 +260,8 @@ public static class Scenes
 		BoxCollider body = root.AddComponent<BoxCollider>();
 		body.center = new Vector3(0, 1.6f, 0);
 		body.size = new Vector3(1.2f, 3.2f, 1.2f);
-		Obj("red", root.transform, new Vector3(0, 4.5f, 0));
-		Obj("green", root.transform, new Vector3(0, 4.5f, 0));
+		Obj("red", root.transform, new Vector3(0, 4.5f, 0)).AddComponent<Renderer>().material.mainTexture = Tex("red");
+		Obj("green", root.transform, new Vector3(0, 4.5f, 0)).AddComponent<Renderer>().material.mainTexture = Tex("green");
 		Anim(Obj("Model", root.transform, Vector3.zero), "Walk", 1f, WrapMode.Loop, "FastRun", 0.6f, WrapMode.Loop, "Attack", 1f, WrapMode.Loop, "Death", 1f, WrapMode.Once, "HitReaction", 0.5f, WrapMode.Once);
 		GameObject head = Obj("Head", root.transform, new Vector3(0, 3.6f, 0));
 		head.tag = "Head";

@@ -127,6 +127,26 @@ public sealed class Screen
 /// <summary>Plays a level as a player would: turns one key step towards the nearest zombie and shoots.</summary>
 public static class Fighter
 {
+	/// <summary>The zombies the camera sees, nearest first: name, screen x, distance, health bar.</summary>
+	public static List<Target> Targets(Screen s)
+	{
+		List<Target> list = new List<Target>();
+		foreach (string l in s.Lines)
+		{
+			Match m = Regex.Match(l, @"^sees (Zombie|Brute|Exploder)\(Clone\) tag=Deer x=(-?\d+) y=-?\d+ d=([\d.]+).* green=([\d.]+)");
+			if (m.Success)
+				list.Add(new Target { Name = m.Groups[1].Value, X = float.Parse(m.Groups[2].Value), D = float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture), Health = float.Parse(m.Groups[4].Value, CultureInfo.InvariantCulture) });
+		}
+		list.Sort((a, b) => a.D.CompareTo(b.D));
+		return list;
+	}
+
+	public class Target
+	{
+		public string Name;
+		public float X, D, Health;
+	}
+
 	public static Screen Fight(GameSession game, System.Func<Screen, bool> until, int rounds = 400)
 	{
 		for (int i = 0; i < rounds; i++)
@@ -134,24 +154,15 @@ public static class Fighter
 			Screen s = game.Show();
 			if (until(s))
 				return s;
-			float bestD = float.MaxValue, bestX = 480;
-			foreach (string l in s.Lines)
-			{
-				Match m = Regex.Match(l, @"^sees (Zombie|Brute|Exploder)\(Clone\) tag=Deer x=(-?\d+) y=-?\d+ d=([\d.]+)");
-				if (m.Success && float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture) < bestD)
-				{
-					bestD = float.Parse(m.Groups[3].Value, CultureInfo.InvariantCulture);
-					bestX = float.Parse(m.Groups[2].Value);
-				}
-			}
-			if (bestD == float.MaxValue)
+			List<Target> targets = Targets(s);
+			if (targets.Count == 0)
 			{
 				game.Send("frames 10");
 				continue;
 			}
-			if (bestX < 470)
+			if (targets[0].X < 470)
 				game.Send("hold A 1");
-			else if (bestX > 490)
+			else if (targets[0].X > 490)
 				game.Send("hold D 1");
 			float[] shoot = s.Centre("button", s.Has("button", "Shoot") ? "Shoot" : "Reload");
 			game.Send("click " + shoot[0] + " " + shoot[1]);
