@@ -421,8 +421,8 @@ public static class Scenes
 		el.animals = new[] { new AnimalTemplate { model = ZombiePrefab("Zombie", false, blood, explosion) } };
 		el.animalSpawnLocations = new[]
 		{
-			new AnimalSpawnLocation { spawnLocation = Route("SpawnLeft", -12, 60), nodes = new Transform[0] },
-			new AnimalSpawnLocation { spawnLocation = Route("SpawnRight", 12, 60), nodes = new Transform[0] },
+			new AnimalSpawnLocation { spawnLocation = Route("SpawnLeft", -3.494f, 60), nodes = new Transform[0] },
+			new AnimalSpawnLocation { spawnLocation = Route("SpawnRight", 3.494f, 60), nodes = new Transform[0] },
 		};
 		el.scenes = new GameObject[0];
 		el.animalTrophyHeads = new Texture2D[0];

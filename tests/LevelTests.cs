@@ -221,7 +221,7 @@ public class LevelTests
 
 	private static int Number(Screen s, string label)
 	{
-		return int.Parse(Regex.Match(s.Text, "\"" + label + ":? ?(-?\\d+)\"").Groups[1].Value);
+		return int.Parse(Regex.Match(s.Text, "\"" + label + ":? ?(-?\\d+)").Groups[1].Value);
 	}
 
 	[Fact]
@@ -253,9 +253,28 @@ public class LevelTests
 			Screen all = game.Show();
 			Assert.True(all.Has("button", "Menu"));
 			Assert.DoesNotContain(all.Lines, l => l.StartsWith("label [576") && l.Contains("alpha="));
+			List<string> values = all.Lines.FindAll(l => l.StartsWith("label [576"));
+			Assert.NotEqual("0", Regex.Match(values[0], "\"(.*)\"").Groups[1].Value);
+			Assert.NotEqual("0", Regex.Match(values[1], "\"(.*)\"").Groups[1].Value);
 			game.Click("Menu");
 			game.Send("frames 40");
 			Assert.Equal("MainMenu", game.Show().Scene);
+		}
+	}
+
+	[Fact]
+	public void AnExploderBlowsUpNearThePlayer()
+	{
+		using (GameSession game = Play("Level1"))
+		{
+			game.Send("frames 300");
+			Screen coming = game.Show();
+			Assert.Contains(Fighter.Targets(coming), t => t.Name == "Exploder");
+			Assert.True(coming.Has("label", "Health: 100/100"));
+			game.Send("frames 100");
+			Screen after = game.Show();
+			Assert.DoesNotContain(Fighter.Targets(after), t => t.Name == "Exploder");
+			Assert.True(Number(after, "Health") < 100);
 		}
 	}
 
@@ -279,6 +298,8 @@ public class LevelTests
 			Screen resumed = game.Show();
 			Assert.False(resumed.Has("label", "Pause Menu"));
 			Assert.NotEqual(Fighter.Targets(still)[0].D, Fighter.Targets(resumed)[0].D);
+			game.Send("drag 200 300 300 300 10");
+			Assert.NotEqual(resumed.Lines.Find(l => l.StartsWith("sees Barrel")), game.Show().Lines.Find(l => l.StartsWith("sees Barrel")));
 		}
 	}
 
