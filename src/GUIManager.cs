@@ -47,7 +47,7 @@ public class GUIManager : MonoBehaviour
 
 	private static void AddItem(object item, int layer)
 	{
-		if (item == null || layers[0].Contains(item) || layers[1].Contains(item))
+		if (item == null || IsShown(item))
 			return;
 		layers[layer >= 10 ? 1 : 0].Add(item);
 	}

@@ -21,9 +21,7 @@ public class LevelTests
 	{
 		using (GameSession game = StartLevel())
 		{
-			game.Click("playTexture", "texture");
-			game.Send("frames 2");
-			game.Click("Next Wave");
+			CallTheFirstWave(game);
 			Screen over = Fighter.Fight(game, s => s.Has("label", "Wave Over"));
 			Assert.True(over.Has("label", "Time Till Spawn: 5") || over.Has("button", "Next Wave"), over.Text);
 			game.Click("Next Wave");
@@ -47,9 +45,7 @@ public class LevelTests
 	{
 		using (GameSession game = StartLevel(level: 4))
 		{
-			game.Click("playTexture", "texture");
-			game.Send("frames 2");
-			game.Click("Next Wave");
+			CallTheFirstWave(game);
 			Fighter.Fight(game, s => s.Has("label", "Wave Over"));
 			game.Click("Next Wave");
 			Fighter.Fight(game, s => s.Has("label", "Complete!"));
@@ -67,10 +63,16 @@ public class LevelTests
 	{
 		GameSession game = new GameSession(scene, prefs);
 		game.Send("frames 5");
+		CallTheFirstWave(game);
+		return game;
+	}
+
+	/// <summary>Resumes a level that opened paused and skips the countdown to its first wave.</summary>
+	private static void CallTheFirstWave(GameSession game)
+	{
 		game.Click("playTexture", "texture");
 		game.Send("frames 2");
 		game.Click("Next Wave");
-		return game;
 	}
 
 	[Fact]
@@ -105,9 +107,7 @@ public class LevelTests
 	{
 		using (GameSession game = StartLevel())
 		{
-			game.Click("playTexture", "texture");
-			game.Send("frames 2");
-			game.Click("Next Wave");
+			CallTheFirstWave(game);
 			game.Send("frames 3");
 			Assert.Contains(Fighter.Targets(game.Show()), t => t.Name == "Exploder");
 			Fighter.Fight(game, s => s.Has("label", "Wave Over"));

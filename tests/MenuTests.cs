@@ -3,14 +3,20 @@ using Xunit;
 
 public class MenuTests
 {
+	/// <summary>From the start, the main menu's store slid in.</summary>
+	private static void OpenStore(GameSession game)
+	{
+		game.Send("frames 10");
+		game.Click("Store");
+		game.Send("frames 40");
+	}
+
 	[Fact]
 	public void PlayFadesIntoLevelSelectAndEscapeClosesTheStoreThenQuits()
 	{
 		using (GameSession game = new GameSession())
 		{
-			game.Send("frames 10");
-			game.Click("Store");
-			game.Send("frames 40");
+			OpenStore(game);
 			Screen store = game.Show();
 			Assert.True(store.Has("label", "Game Store"));
 			Assert.True(store.Has("button", "Back"));
@@ -43,9 +49,7 @@ public class MenuTests
 		string prefs = GameSession.WritePrefs("nGold=5000");
 		using (GameSession game = new GameSession(prefs: prefs))
 		{
-			game.Send("frames 10");
-			game.Click("Store");
-			game.Send("frames 40");
+			OpenStore(game);
 			game.Click("Buy AK", "label");
 			game.Send("frames 5");
 			Screen buying = game.Show();
@@ -60,9 +64,7 @@ public class MenuTests
 		}
 		using (GameSession game = new GameSession(prefs: prefs))
 		{
-			game.Send("frames 10");
-			game.Click("Store");
-			game.Send("frames 40");
+			OpenStore(game);
 			Screen store = game.Show();
 			Assert.True(store.Has("label", " Gold: 3000"));
 			Assert.True(store.Has("button", "Upgrade AK: \\n1500 gold"));
@@ -76,9 +78,7 @@ public class MenuTests
 		string prefs = GameSession.WritePrefs("nGold=15000");
 		using (GameSession game = new GameSession(prefs: prefs))
 		{
-			game.Send("frames 10");
-			game.Click("Store");
-			game.Send("frames 40");
+			OpenStore(game);
 			game.Click("More Wave", "label");
 			game.Send("frames 45");
 			Screen s = game.Show();
@@ -99,9 +99,7 @@ public class MenuTests
 	{
 		using (GameSession game = new GameSession(prefs: GameSession.WritePrefs("nGold=1999")))
 		{
-			game.Send("frames 10");
-			game.Click("Store");
-			game.Send("frames 40");
+			OpenStore(game);
 			game.Click("Buy AK", "label");
 			game.Send("frames 5");
 			Assert.True(game.Show().Has("label", "Not Enough Gold"));

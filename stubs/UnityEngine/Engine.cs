@@ -15,7 +15,6 @@ namespace UnityEngine
 		private static readonly List<string> sceneNames = new List<string>();
 		private static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
 		private static readonly List<GameObject> liveObjects = new List<GameObject>();
-		private static readonly List<Component> started = new List<Component>();
 		private static readonly HashSet<Component> startedSet = new HashSet<Component>();
 		private static readonly List<Object> destroyQueue = new List<Object>();
 		private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
