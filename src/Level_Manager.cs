@@ -132,6 +132,7 @@ public class Level_Manager : IListener
         // With numLevels 4, completing level 4 makes curLevel 5, which shows the game-complete
         // label instead of the loading image.
         curLevel += 1;
+        StatisticsManager.nLevel = curLevel;
         bTransitioning = true;
         fTransitionTime = 0;
         if (curLevel > numLevels)
@@ -146,8 +147,6 @@ public class Level_Manager : IListener
         fadeTex.color.a = 0;
 
         curLevel = i;
-        // Statistics record the level number only when a level is chosen directly, not when
-        // advancing with LoadNextLevel.
         StatisticsManager.nLevel = curLevel;
         bTransitioning = true;
         fTransitionTime = 0;

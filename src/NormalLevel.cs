@@ -79,7 +79,10 @@ public class NormalLevel : IListener {
 		//puase it for now
 		EventSystem.AddEvent(new MyEvent((int)eEventTypes.PAUSE_GAME, new bool[1]));
 		if (backgroundMusic.Length != 0)
+		{
 			EventSystem.AddEvent(new MyEvent((int)eEventTypes.CHANGE_BACKGROUND_MUSIC, new AudioClip[]{backgroundMusic[UnityEngine.Random.Range(0, backgroundMusic.Length)]} ));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.PLAY_BACKGROUND_MUSIC, new bool[]{true}));
+		}
 		// Music is queued between the two pause events, and the level stays paused until a later
 		// event resumes it.
 		EventSystem.AddEvent(new MyEvent((int)eEventTypes.PAUSE_GAME, new bool[]{true}));
@@ -100,6 +103,7 @@ public class NormalLevel : IListener {
 		StatisticsManager.fBaseRandomSpawnSpeed 	= BeginingWave.fBaseRandomEnemySpawnRate;
 		
 		numEnemies = BeginingWave.nBaseEnemies;
+		numKills = 0;
 		StaticBatchingUtility.Combine(staticGeom);
 		
 	}
@@ -192,6 +196,7 @@ public class NormalLevel : IListener {
 			nCurrentWave++;
 				numKills = 0;
 				numSpawned = 0;
+				StatisticsManager.SetWaveNumber(nCurrentWave);
 				
 				spawnRate = GameRules.CalculateSpawnRate();
 			enemyHealth = GameRules.CalculateEnemyHealth();
@@ -200,7 +205,6 @@ public class NormalLevel : IListener {
 				fRandomSpawnRate = GameRules.CalculateRandomSpawnRate();
 				bStarted = true;
 				MiniMap.SetWorldSize(new Vector2(levelMin.x, levelMin.y), new Vector2(levelMax.x, levelMax.y));
-				StatisticsManager.SetWaveNumber(nCurrentWave);
 
 				fTimeTillRandomZombie = 0;
 				

@@ -36,7 +36,11 @@ public class LevelTests
 			game.Send("frames 40");
 			Screen next = game.Show();
 			Assert.Equal("Level2", next.Scene);
+			Assert.True(next.Has("label", "x4"));
 			Assert.Contains("CompleteLevel1Wave2=1", System.IO.File.ReadAllText(game.Prefs));
+			CallTheFirstWave(game);
+			Fighter.Fight(game, s => s.Has("label", "Wave Over"));
+			Assert.Contains("CompleteLevel2Wave1=1", System.IO.File.ReadAllText(game.Prefs));
 		}
 	}
 
@@ -86,7 +90,7 @@ public class LevelTests
 			Assert.True(s.Has("button", "Main Menu") && s.Has("button", "Store"));
 			Assert.True(s.Has("texture", "playTexture") && s.Has("texture", "hudMinimapBackground"));
 			Assert.False(s.Has("button", "Shoot"));
-			Assert.Contains("music Level1Music", s.Lines);
+			Assert.Contains("music Level1Music playing", s.Lines);
 
 			game.Click("playTexture", "texture");
 			game.Send("frames 2");
@@ -114,7 +118,7 @@ public class LevelTests
 			game.Click("Next Wave");
 			game.Send("frames 2");
 			Screen wave2 = game.Show();
-			Assert.True(wave2.Has("label", "Wave health: 55"));
+			Assert.True(wave2.Has("label", "Wave health: 55") && wave2.Has("label", "x6"));
 			Fighter.Fight(game, s => Fighter.Targets(s).Exists(t => t.Name == "Brute"));
 			Fighter.Fight(game, s => s.Has("label", "+20"));
 		}
@@ -324,7 +328,7 @@ public class LevelTests
 		using (GameSession game = new GameSession("Level3"))
 		{
 			game.Send("frames 5");
-			Assert.Contains("music Level3Music", game.Show().Lines);
+			Assert.Contains("music Level3Music playing", game.Show().Lines);
 			game.Click("Main Menu");
 			game.Send("frames 40");
 			Screen menu = game.Show();
