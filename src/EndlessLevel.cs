@@ -214,7 +214,7 @@ public class EndlessLevel : IListener {
 		{
 			BeginLevel();
 			
-			EventSystem.AddEvent(new MyEvent((int)eEventTypes.LEVEL_BEGIN_TRANSITION, null));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.WAVE_END, new int[1]));
 		}
 		else
 		{
@@ -222,7 +222,7 @@ public class EndlessLevel : IListener {
 				UnityEngine.Object.Destroy(((FieldAnimal)animalsInField[i]).gameObj);
 
 			animalsInField.Clear();
-			EventSystem.AddEvent(new MyEvent((int)eEventTypes.SCOREBOARD_BEGIN, null));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.WAVE_END, new int[1]));
 		}
 	}
 

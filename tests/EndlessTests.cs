@@ -41,6 +41,13 @@ public class EndlessTests
 			Screen cleared = game.Show();
 			Assert.Empty(Fighter.Targets(cleared));
 			Assert.Equal(field, Field(cleared));
+			Assert.True(cleared.Has("button", "Next Wave"));
+			game.Click("Next Wave");
+			game.Send("frames 70");
+			Screen next = game.Show();
+			Assert.NotEqual(field, Field(next));
+			Assert.NotEmpty(Fighter.Targets(next));
+			Assert.True(next.Has("button", "Next Wave"));
 		}
 		using (GameSession game = new GameSession("Endless"))
 		{
