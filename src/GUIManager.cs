@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Boo.Lang;
 using UnityEngine;
-using Array = UnityScript.Lang.Array;
 
 /// <summary>
 /// Draws every shown label, button and texture in OnGUI: layer 0 first, then layer 10 over it,
@@ -169,11 +168,6 @@ public class GUIManager : MonoBehaviour
 	}
 
 	public static void UnRegisterForLateOnGUI(ICallable f)
-	{
-		lateOnGUI.Remove(f);
-	}
-
-	public static void UnRegisterForLateOnGUI(Action f)
 	{
 		lateOnGUI.Remove(f);
 	}

@@ -334,7 +334,7 @@ public class HUD : IListener {
 				break;
 				
 			// The level-end label stays up for fTimeToShowLevelEnd seconds, then Update raises
-			// NextLevel.
+			// MOVE_TO_NEXT_LEVEL.
 			case (int)eEventTypes.LEVEL_COMPLETE_EFFECT:
 				bShowLevelEnd = true;
 				fShowLevelEnd = 0;
@@ -453,7 +453,7 @@ public class HUD : IListener {
 		MiniMap.ShowMinimap();
 		MiniMap.SetRect(minimapSize);
 		GUIManager.Add(statisticsBackgroundTex);
-		// StartLevel adds the same label on layer 10 instead.
+		// WAVE_END adds the same label on layer 10 instead.
 		GUIManager.Add(spawntimeLeftLabel, 0, TextAnchor.MiddleCenter, scoreFont);
 		GUIManager.Add(skipSpawnCounterButton);
 		

@@ -6,7 +6,7 @@ using UnityScript.Lang;
 using Array = UnityScript.Lang.Array;
 
 /// <summary>
-/// Runs one level: spawns waves from unlocked spawn routes, counts kills through KILL_ANIMAL, and
+/// Runs one level: spawns waves from unlocked spawn routes, counts kills through ANIMAL_DEAD, and
 /// asks for the next wave or the post-game screen when a wave is cleared.
 /// </summary>
 [Serializable]
@@ -89,7 +89,7 @@ public class NormalLevel : IListener {
 
 		StatisticsManager.nNumEnemies = BeginingWave.nBaseEnemies;
 		StatisticsManager.SetWaveNumber(1);
-		// The display shows wave 1 while the counter starts at 0; the first NEXT_LEVEL raises it
+		// The display shows wave 1 while the counter starts at 0; the first NEXT_WAVE raises it
 		// to 1 before any locked set is checked.
 		nCurrentWave = 0;
 		numberWaves = StatisticsManager.nNumWaves;

@@ -183,7 +183,7 @@ public class Scoreboard : IListener
     public override void CheckEvent(MyEvent e)
     {
         int type = e.type;
-        // SCOREBOARD_SURVIVAL is not registered in Start, so this branch runs only if the event
+        // SCOREBOARD_BEGIN is not registered in Start, so this branch runs only if the event
         // reaches this listener some other way.
         if (type == (int)eEventTypes.SCOREBOARD_BEGIN)
         {

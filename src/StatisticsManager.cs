@@ -386,7 +386,7 @@ public class StatisticsManager : IListener
 			
 			
 			// The enemy's gold value in data[0] is added to the score, not to nGold; gold arrives
-			// through PLAYER_GAINED_MONEY.
+			// through GAIN_GOLD.
 			int gold = RuntimeServices.UnboxInt32(e.data[0]);
 			nCurrentLevelScore += gold;
 				EventSystem.AddEvent(new MyEvent( (int) eEventTypes.HUD_UPDATE_SCORE, new int[]{ nCurrentLevelScore }));
@@ -486,7 +486,7 @@ public class StatisticsManager : IListener
 			}
 			break;
 			
-			// Same gold handling and trophy thresholds as PLAYER_GAINED_MONEY; the two cases must
+			// Same gold handling and trophy thresholds as GAIN_GOLD; the two cases must
 			// be kept in step.
 			case (int) eEventTypes.BOUGHT_GOLD:
 				

@@ -8,7 +8,7 @@ using Boo.Lang;
 
 
 /// <summary>
-/// Shows short floating on-screen labels asked for by ADD_TEXT_2D events, then fades them out and
+/// Shows short floating on-screen labels asked for by SPAWN_TEXT events, then fades them out and
 /// removes them from GUIManager when they expire.
 /// </summary>
 [System.Serializable]

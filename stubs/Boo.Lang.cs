@@ -3,14 +3,6 @@
 using System;
 using System.Collections;
 
-namespace Boo
-{
-	/// <summary>Holds the Boo namespace open for the game's "using Boo;".</summary>
-	public static class BooNamespace
-	{
-	}
-}
-
 namespace Boo.Lang
 {
 	public interface ICallable

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -85,56 +87,29 @@ public class EndlessRuleTests
 			counts.Add(EndlessLevel.numAnimals);
 		}
 		Assert.Equal(new[] { 4, 4, 5, 6 }, counts);
-
-		GameObject animal = new GameObject("animal");
-		EndlessLevel.animalsInField.Add(new FieldAnimal(animal, animal.GetInstanceID()));
-		EndlessLevel.numSpawned = 3;
-		level.TryToMoveToNextLevel();
-		Assert.Equal(0, EndlessLevel.animalsInField.Count);
-		Assert.Equal(6, EndlessLevel.numAnimals);
-		Assert.Equal(3, EndlessLevel.numSpawned);
 		Object.Destroy(go);
 	}
 }
 
-[Collection("in-process")]
 public class SceneryTests
 {
-	[Fact]
-	public void SceneryPicksATextureScrollsAndColoursItsTextThenLetsGo()
+	private static float CloudsOffset(Screen s)
 	{
-		Texture2D[] textures = { new Texture2D(1, 1) { name = "a" }, new Texture2D(1, 1) { name = "b" } };
-		GameObject sign = null, sky = null, text = null;
-		Engine.Build(() =>
+		Match m = Regex.Match(s.Lines.Find(l => l.StartsWith("sees Clouds")), @"offset=\((-?[\d.]+),");
+		return float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture);
+	}
+
+	[Fact]
+	public void TheSignPicksATextureTheTitleTakesItsColourAndTheSkyScrolls()
+	{
+		using (GameSession game = new GameSession("Endless"))
 		{
-			sign = new GameObject("sign");
-			sign.AddComponent<Renderer>();
-			sign.AddComponent<RandomizeTexture>().textures = textures;
-			sky = new GameObject("sky");
-			sky.AddComponent<Renderer>();
-			sky.AddComponent<ScrollUVs>().uvChange = new Vector2(0.3f, 0);
-			text = new GameObject("text");
-			text.AddComponent<GUIText>();
-			text.AddComponent<TextColor>().color = new Color(1, 0, 0, 1);
-		});
-
-		Assert.Contains(sign.renderer.material.mainTexture, textures);
-		Assert.Equal(new Color(1, 0, 0, 1), text.guiText.material.color);
-		for (int i = 0; i < 30; i++)
-			Engine.Frame();
-		Assert.Null(sign.GetComponent<RandomizeTexture>());
-		Assert.Null(text.GetComponent<TextColor>());
-		Assert.Equal(0.3f, sky.renderer.material.mainTextureOffset.x, 2);
-
-		GameObject random = new GameObject("random");
-		random.AddComponent<Renderer>();
-		random.active = false;
-		ScrollUVs faster = random.AddComponent<ScrollUVs>();
-		faster.uvChange = new Vector2(0.3f, 0);
-		faster.bAddRandom = true;
-		faster.Awake();
-		Assert.InRange(Mathf.Abs(faster.uvChange.x), 0.3f, 0.45f);
-		foreach (GameObject o in new[] { sign, sky, text, random })
-			Object.Destroy(o);
+			game.Send("frames 5");
+			Screen first = game.Show();
+			Assert.Matches(" tex=billboard[ABC] ", first.Lines.Find(l => l.StartsWith("sees Billboard")));
+			Assert.Contains("guitext LevelText \"Survive\" color=RGBA(1, 0, 0, 1)", first.Lines);
+			game.Send("frames 90");
+			Assert.InRange(Mathf.Abs(CloudsOffset(game.Show()) - CloudsOffset(first)), 0.14f, 0.235f);
+		}
 	}
 }

@@ -76,6 +76,7 @@ public sealed class GameSession : IDisposable
 		return rest;
 	}
 
+	/// <summary>Ends the game and deletes its saves.</summary>
 	public void Dispose()
 	{
 		if (!process.HasExited)
@@ -84,6 +85,7 @@ public sealed class GameSession : IDisposable
 			if (!process.WaitForExit(5000))
 				process.Kill();
 		}
+		File.Delete(Prefs);
 	}
 }
 

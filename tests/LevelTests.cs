@@ -251,7 +251,7 @@ public class LevelTests
 			game.Send("frames 40");
 			Screen board = game.Show();
 			Assert.True(board.Has("label", "Level Statistics") && board.Has("label", "Final Score: "));
-			Assert.Contains("alpha=0", board.Find("label", "0: " + Regex.Match(board.Text, "\"0: (\\d+)\"").Groups[1].Value) ?? "alpha=0");
+			Assert.EndsWith(" alpha=0", board.Lines[board.Lines.FindIndex(l => l.EndsWith("\"Final Score: \"")) + 1]);
 			Assert.False(board.Has("button", "Menu"));
 			game.Send("click 100 100");
 			Screen all = game.Show();

@@ -61,15 +61,16 @@ public class MenuTests
 			Assert.False(after.Has("label", "Buy AK"));
 			Assert.True(after.Has("button", "Upgrade AK: \\n1500 gold"));
 			Assert.True(after.Has("label", "Achievement Unlocked"));
+			Assert.Contains("BoughtAK=1", File.ReadAllText(prefs));
+			game.Quit();
+			using (GameSession restarted = new GameSession(prefs: prefs))
+			{
+				OpenStore(restarted);
+				Screen store = restarted.Show();
+				Assert.True(store.Has("label", " Gold: 3000"));
+				Assert.True(store.Has("button", "Upgrade AK: \\n1500 gold"));
+			}
 		}
-		using (GameSession game = new GameSession(prefs: prefs))
-		{
-			OpenStore(game);
-			Screen store = game.Show();
-			Assert.True(store.Has("label", " Gold: 3000"));
-			Assert.True(store.Has("button", "Upgrade AK: \\n1500 gold"));
-		}
-		Assert.Contains("BoughtAK=1", File.ReadAllText(prefs));
 	}
 
 	[Fact]
@@ -88,10 +89,10 @@ public class MenuTests
 			s = game.Show();
 			Assert.True(s.Has("label", "+100\\nMax health\\n10000"));
 			Assert.True(s.Has("label", " Gold: 0"));
+			string saved = File.ReadAllText(prefs);
+			Assert.Contains("MoreWaves=1", saved);
+			Assert.Contains("nPlayerMaxHealth=200", saved);
 		}
-		string saved = File.ReadAllText(prefs);
-		Assert.Contains("MoreWaves=1", saved);
-		Assert.Contains("nPlayerMaxHealth=200", saved);
 	}
 
 	[Fact]

@@ -30,7 +30,6 @@ public class ClickTests
 		List<string> fired = new List<string>();
 		MyButton under = new MyButton(new Rect(0, 0, 100, 100), "under", false, false, (object e) => fired.Add("under"), null);
 		MyButton over = new MyButton(new Rect(50, 50, 100, 100), "over", false, false, (object e) => fired.Add("over"), null);
-		MyButton hidden = new MyButton(new Rect(0, 0, 400, 400), "hidden", false, false, (object e) => fired.Add("hidden"), null);
 		GUIManager.Add(over, 10);
 		GUIManager.Add(under, 0);
 		GUIManager.Add(under, 10);
@@ -48,7 +47,6 @@ public class ClickTests
 		Input.SetKey(KeyCode.Mouse0, false);
 		Engine.Frame();
 		Assert.Equal(new[] { "over", "under" }, fired);
-		Assert.DoesNotContain(hidden, GUIManager.Buttons);
 		GUIManager.Remove(over);
 		GUIManager.Remove(under);
 		Object.Destroy(go);

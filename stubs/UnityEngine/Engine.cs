@@ -337,10 +337,7 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow, Mouse0, Mouse1, Mouse2
+		Escape, A, D, S, W, Mouse0, Mouse1, Mouse2
 	}
 
 	/// <summary>Fed by the host before each frame; edges are against the previous frame.</summary>
@@ -368,15 +365,12 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return now.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return now.Contains(key) && !before.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return !now.Contains(key) && before.Contains(key); }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 	}
 
 	public static class Application
 	{
-		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 
 		public static void LoadLevel(int index) { Engine.LoadLevel(index); }
@@ -415,8 +409,6 @@ namespace UnityEngine
 			int v;
 			return values.TryGetValue(key, out v) ? v : defaultValue;
 		}
-
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 
 		public static void SetInt(string key, int value)
 		{

@@ -76,7 +76,6 @@ namespace UnityEngine
 		public Vector3 normal;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
 	}
 
 	public class Collider : Component
@@ -239,11 +238,6 @@ namespace UnityEngine
 		public AnimationState this[string name]
 		{
 			get { return states.Find(s => s.name == name); }
-		}
-
-		public bool isPlaying
-		{
-			get { return states.Exists(s => s.playing); }
 		}
 
 		public bool IsPlaying(string name)
@@ -462,11 +456,6 @@ namespace UnityEngine
 		private static void Record(string kind, Rect rect, string text, Texture tex)
 		{
 			Drawn.Add(new GUIRecord { kind = kind, rect = rect, text = text, texture = tex == null ? null : tex.name, alpha = color.a, angle = angle });
-		}
-
-		public static void Label(Rect position, string text)
-		{
-			Record("label", position, text, null);
 		}
 
 		public static void Label(Rect position, string text, GUIStyle style)
