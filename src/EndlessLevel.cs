@@ -140,13 +140,13 @@ public class EndlessLevel : IListener {
 
 		if(type == (int)eEventTypes.STOP_INPUT)
 		{
-			// Pausing reuses EndLevel, so it also pauses the camera scroll; unpausing calls
-			// BeginLevel, which increments nLevel.
+			// Pausing reuses EndLevel, so it also pauses the camera scroll; unpausing only resumes
+			// play, so the level number stays.
 			EndLevel();
 		}
 		else if(type == (int)eEventTypes.LEVEL_BEGIN)
 		{
-			BeginLevel();
+			bPlaying = true;
 		}
 		else if(type == (int)eEventTypes.ANIMAL_DEAD)
 		{

@@ -43,9 +43,9 @@ public class Explosive2 : IListener
 				print("explosive got hurt");
 				float wDamage = RuntimeServices.UnboxSingle(e.data[1]);
 				fHealth -= wDamage;
-				// Raises a blast event each time damage lands while health is already at or below
-				// zero; the object itself is not destroyed here.
-				if (!(fHealth > 0f))
+				// Raises a blast event only on the hit that takes health to zero; the object itself
+				// is not destroyed here.
+				if (!(fHealth > 0f) && fHealth + wDamage > 0f)
 				{
 					EventSystem.AddEvent(new MyEvent(2, new object[3] { transform.position, radius, damage }));
 					UnityEngine.Object.Instantiate(explosionEffect, transform.position, transform.rotation);

@@ -172,6 +172,11 @@ public class GUIManager : MonoBehaviour
 		lateOnGUI.Remove(f);
 	}
 
+	public static void UnRegisterForLateOnGUI(Action f)
+	{
+		lateOnGUI.Remove(f);
+	}
+
 	public virtual void Awake()
 	{
 		DontDestroyOnLoad(this);

@@ -532,6 +532,7 @@ public class HUD : IListener {
 	public virtual void GameOverFunc ()
 	{
 		bShowGameover = true;
+		fTimeToShowGameOver = 1;
 		
 		// Update removes this label and hides the HUD after fTimeToShowGameOver seconds.
 		GUIManager.Add(gameoverLabel, 10, TextAnchor.MiddleCenter, gameoverFont);
@@ -642,8 +643,7 @@ public class HUD : IListener {
 			}
 			else if (bShowGameover)
 			{
-				// This counts down from its current value. It is set back to 1 only in the
-				// constructor and in Awake, not here when the delay ends.
+				// Counts down from the 1 second that GameOverFunc sets.
 				fTimeToShowGameOver -= Time.deltaTime;
 				
 				if (fTimeToShowGameOver < 0)

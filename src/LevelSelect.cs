@@ -302,7 +302,7 @@ public class LevelSelect : IListener
         {
             remaining -= maxItemsX;
             row++;
-            if (row >= maxItemsY)
+            if (row >= maxItemsY - 1)
             {
                 break;
             }

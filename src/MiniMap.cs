@@ -141,7 +141,7 @@ public class MiniMap : MonoBehaviour
 
     public virtual void Destroy()
     {
-        GUIManager.RegisterForLateOnGUI(LateGUI);
+        GUIManager.UnRegisterForLateOnGUI(LateGUI);
     }
 
     /// <summary>
@@ -205,12 +205,12 @@ public class MiniMap : MonoBehaviour
 
     /// <summary>
     /// Maps a world position through worldCamera to screen space, flips y for GUI coordinates, and
-    /// scales down to the minimap. SetCamera must have been called first.
+    /// scales down to the minimap and offsets by its position. SetCamera must have been called first.
     /// </summary>
     public virtual Vector2 CalculateNewLocation(Vector3 pos, Vector2 center)
     {
         Vector3 screenPos = worldCamera.WorldToScreenPoint(pos);
-        return new Vector2(screenPos.x * miniMapScreenScale.x, (Screen.height - screenPos.y) * miniMapScreenScale.y);
+        return new Vector2(minimapSize.x + screenPos.x * miniMapScreenScale.x, minimapSize.y + (Screen.height - screenPos.y) * miniMapScreenScale.y);
     }
 
     public static void AddEnemy(Transform t)

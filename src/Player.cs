@@ -206,6 +206,7 @@ public class Player : IListener
 					// The old reload label and weapon button are removed before nWeapon moves,
 					// because both lookups use the current index.
 					GUIManager.Remove(player.reloadLabel);
+					player.reloadLabel = null;
 					GUIManager.Remove(player.weaponButtons[player.nWeapon] as MyButton);
 					player.weapons[player.nWeapon].GunEnd();
 					// The index cycles forward and wraps to 0. With three weapons the order is 0,
@@ -281,6 +282,7 @@ public class Player : IListener
 				}
 				Player player = (Player) data;
 				GUIManager.Remove(player.reloadLabel);
+				player.reloadLabel = null;
 				GUIManager.Remove(player.weaponButtons[player.nWeapon] as MyButton);
 				player.weapons[player.nWeapon].GunEnd();
 				player.nWeapon = player.nWeapon + 1;

@@ -79,7 +79,7 @@ public class IStoreItem
 		
 	}
 	
-	public virtual void UnRegisterSucces(ICallable f)
+	public virtual void UnRegisterSuccess(ICallable f)
 	{
 		
 	}
@@ -120,11 +120,7 @@ public class StoreItem : IStoreItem
 		successCallbacks.Push(f);
 	}
 	
-	/// <summary>
-	/// This spelling adds a new method instead of overriding the base UnRegisterSucces, so callers
-	/// typed as IStoreItem still reach the empty base method.
-	/// </summary>
-	public virtual void UnRegisterSuccess(ICallable f)
+	public override void UnRegisterSuccess(ICallable f)
 	{
 		for(int i = 0; i < successCallbacks.length; ++i)
 		{
