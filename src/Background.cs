@@ -26,20 +26,20 @@ public class Background : IListener
 	{
 		// Each event id registered here must also be unregistered in OnDestroy, or the hub keeps a
 		// reference to this object.
-		EventSystem.Register(this, 12);
-		EventSystem.Register(this, 14);
-		EventSystem.Register(this, 13);
-		EventSystem.Register(this, 29);
-		EventSystem.Register(this, 45);
+		EventSystem.Register(this, (int)eEventTypes.PLAY_BACKGROUND_MUSIC);
+		EventSystem.Register(this, (int)eEventTypes.MOVE_TO_MENU);
+		EventSystem.Register(this, (int)eEventTypes.PLAY_WIN_SOUND);
+		EventSystem.Register(this, (int)eEventTypes.CHANGE_BACKGROUND_MUSIC);
+		EventSystem.Register(this, (int)eEventTypes.HEADSHOT);
 	}
 	
 	public virtual void OnDestroy ()
 	{
-		EventSystem.UnRegister(this, 12);
-		EventSystem.UnRegister(this, 14);
-		EventSystem.UnRegister(this, 13);
-		EventSystem.UnRegister(this, 29);
-		EventSystem.UnRegister(this, 45);
+		EventSystem.UnRegister(this, (int)eEventTypes.PLAY_BACKGROUND_MUSIC);
+		EventSystem.UnRegister(this, (int)eEventTypes.MOVE_TO_MENU);
+		EventSystem.UnRegister(this, (int)eEventTypes.PLAY_WIN_SOUND);
+		EventSystem.UnRegister(this, (int)eEventTypes.CHANGE_BACKGROUND_MUSIC);
+		EventSystem.UnRegister(this, (int)eEventTypes.HEADSHOT);
 	}
 	
 	public override void CheckEvent (MyEvent e)
@@ -48,7 +48,7 @@ public class Background : IListener
 		
 		switch(e.type)
 		{
-		case 12:
+		case (int)eEventTypes.PLAY_BACKGROUND_MUSIC:
 			// data[0] is a bool that turns the music on or off; isPlaying prevents restarting a
 			// track that is already playing.
 			b = RuntimeServices.UnboxBoolean((object)e.data[0]);
@@ -67,13 +67,13 @@ public class Background : IListener
 			}
 			break;
 		
-		case 14:
+		case (int)eEventTypes.MOVE_TO_MENU:
 			audio.Stop();
 			bWin = false;
 			isPlaying = false;
 			break;
 		
-		case 13:
+		case (int)eEventTypes.PLAY_WIN_SOUND:
 			// A true value plays the win cue over the music through PlayOneShot; false only clears
 			// the flag.
 			b = RuntimeServices.UnboxBoolean(e.data[0]);
@@ -88,13 +88,13 @@ public class Background : IListener
 			}
 			break;
 		
-		case 29:
-			// Changing the clip does not restart playback; event 12 must follow to play the new
+		case (int)eEventTypes.CHANGE_BACKGROUND_MUSIC:
+			// Changing the clip does not restart playback; PLAY_BACKGROUND_MUSIC must follow to play the new
 			// clip.
 			audio.clip = (AudioClip)RuntimeServices.Coerce(e.data[0], typeof(AudioClip));
 			break;
 		
-		case 45:
+		case (int)eEventTypes.HEADSHOT:
 			if(headshotSound)
 				audio.PlayOneShot(headshotSound);
 			break;

@@ -46,7 +46,7 @@ public class MyEvent
 public class EventSystem : MonoBehaviour
 {
 	[NonSerialized]
-	public static Listeners[] listeners = new Listeners[50];
+	public static Listeners[] listeners = new Listeners[(int)eEventTypes.EVENTS_MAX];
 	
 	[NonSerialized]
 	public static Array events = new Array();
@@ -56,7 +56,7 @@ public class EventSystem : MonoBehaviour
 		GameObject.DontDestroyOnLoad(this);
 		// Recreated in Awake so that every slot holds an empty Listeners before Register is
 		// called.
-		listeners = new Listeners[50];
+		listeners = new Listeners[(int)eEventTypes.EVENTS_MAX];
 		for(var i = 0; i < listeners.Length; ++i)
 		{
 			listeners[i] = new Listeners();	

@@ -25,17 +25,17 @@ public class Explosive2 : IListener
 
 	public virtual void Awake()
 	{
-		EventSystem.Register(this, 46);
+		EventSystem.Register(this, (int)eEventTypes.HIT_EXPLOSIVE);
 	}
 
 	public virtual void Destroy()
 	{
-		EventSystem.UnRegister(this, 46);
+		EventSystem.UnRegister(this, (int)eEventTypes.HIT_EXPLOSIVE);
 	}
 
 	public override void CheckEvent(MyEvent e)
 	{
-		if (e.type == 46)
+		if (e.type == (int)eEventTypes.HIT_EXPLOSIVE)
 		{
 			GameObject wWho = (GameObject)e.data[0];
 			if (wWho == gameObject)
@@ -47,7 +47,7 @@ public class Explosive2 : IListener
 				// is not destroyed here.
 				if (!(fHealth > 0f) && fHealth + wDamage > 0f)
 				{
-					EventSystem.AddEvent(new MyEvent(2, new object[3] { transform.position, radius, damage }));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.EXPLOSION, new object[3] { transform.position, radius, damage }));
 					UnityEngine.Object.Instantiate(explosionEffect, transform.position, transform.rotation);
 				}
 			}

@@ -27,20 +27,20 @@ public class GameOver : IListener
 	
 	public virtual void Start ()
 	{
-		EventSystem.Register(this, 26);
+		EventSystem.Register(this, (int)eEventTypes.GAME_OVER);
 	}
 
 	public virtual void OnDestroy ()
 	{
-		EventSystem.UnRegister(this, 26);
+		EventSystem.UnRegister(this, (int)eEventTypes.GAME_OVER);
 	}
 
 	public override void CheckEvent (MyEvent e)
 	{
 		switch(e.type)
 		{
-		case 26:
-			// On event 26, waits half a second and then loads level 0. The update field switches
+		case (int)eEventTypes.GAME_OVER:
+			// On GAME_OVER, waits half a second and then loads level 0. The update field switches
 			// this per-frame work on.
 			timeToShowLoading = 0.5f;
 			update = new ActionCallable(CustUpdate);

@@ -149,9 +149,9 @@ public class LevelSelect : IListener
 
     public virtual void Awake()
     {
-        // Event 48 triggers AddExtraLevels; OnDestroy unregisters the same id, so the two numbers
+        // BOUGHT_MOREWAVES triggers AddExtraLevels; OnDestroy unregisters the same id, so the two
         // must stay in step.
-        EventSystem.Register(this, 48);
+        EventSystem.Register(this, (int)eEventTypes.BOUGHT_MOREWAVES);
     }
 
     public virtual void Start()
@@ -232,13 +232,13 @@ public class LevelSelect : IListener
 
     public virtual void OnDestroy()
     {
-        EventSystem.UnRegister(this, 48);
+        EventSystem.UnRegister(this, (int)eEventTypes.BOUGHT_MOREWAVES);
     }
 
     public override void CheckEvent(MyEvent e)
     {
         int type = e.type;
-        if (type == 48)
+        if (type == (int)eEventTypes.BOUGHT_MOREWAVES)
         {
             AddExtraLevels();
         }
@@ -347,8 +347,8 @@ public class LevelSelect : IListener
         }
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            // Escape raises event 14 with a single zero argument.
-            EventSystem.AddEvent(new MyEvent(14, new Array(new int[1])));
+            // Escape raises MOVE_TO_MENU with a single zero argument.
+            EventSystem.AddEvent(new MyEvent((int)eEventTypes.MOVE_TO_MENU, new Array(new int[1])));
         }
     }
 
@@ -387,8 +387,8 @@ public class LevelSelect : IListener
             MyButton myButton = new MyButton(GetWaveItemRect(j), RuntimeServices.op_Addition("Waves: ", waves[j]), false, false, new CallableAction(args =>
             {
                 MyButton waveButton = (MyButton)args[0];
-                // Event 36 carries the one-based level number and the chosen wave count.
-                EventSystem.AddEvent(new MyEvent(36, new Array(new object[] { level, waveButton.userData[0] })));
+                // START_LEVEL carries the one-based level number and the chosen wave count.
+                EventSystem.AddEvent(new MyEvent((int)eEventTypes.START_LEVEL, new Array(new object[] { level, waveButton.userData[0] })));
             }), new Array(new int[] { waves[j] }));
             waveButtons.Push(myButton);
             GUIManager.Add(myButton, 10, new UnityEngine.Color(0, 0, 0, 1));

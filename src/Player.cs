@@ -235,20 +235,20 @@ public class Player : IListener
 		}
 		// Any event type registered here must also be unregistered in OnDestroy, which holds the
 		// same set.
-		EventSystem.Register(this, 1);
-		EventSystem.Register(this, 0);
-		EventSystem.Register(this, 37);
-		EventSystem.Register(this, 47);
-		EventSystem.Register(this, 17);
-		EventSystem.Register(this, 18);
-		EventSystem.Register(this, 4);
-		EventSystem.Register(this, 30);
-		EventSystem.Register(this, 2);
-		EventSystem.Register(this, 34);
-		EventSystem.Register(this, 25);
-		EventSystem.Register(this, 39);
-		EventSystem.Register(this, 27);
-		EventSystem.Register(this, 32);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_END);
+		EventSystem.Register(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.Register(this, (int)eEventTypes.WAVE_BEGIN);
+		EventSystem.Register(this, (int)eEventTypes.NEXT_WAVE);
+		EventSystem.Register(this, (int)eEventTypes.STOP_INPUT);
+		EventSystem.Register(this, (int)eEventTypes.ZOOM_IN_OUT);
+		EventSystem.Register(this, (int)eEventTypes.SHOW_HUD);
+		EventSystem.Register(this, (int)eEventTypes.TAKE_DAMAGE);
+		EventSystem.Register(this, (int)eEventTypes.EXPLOSION);
+		EventSystem.Register(this, (int)eEventTypes.PAUSE_GAME);
+		EventSystem.Register(this, (int)eEventTypes.UNLOCKED_WEAPON);
+		EventSystem.Register(this, (int)eEventTypes.PLAYER_EXPLOSION);
+		EventSystem.Register(this, (int)eEventTypes.ADD_TO_MAX_HEALTH);
+		EventSystem.Register(this, (int)eEventTypes.REMOVE_AD_BANNER);
 		scopeLocation.x = Screen.width / 2;
 		scopeLocation.y = Screen.height / 2;
 		MiniMap.AddPlayer(transform);
@@ -323,20 +323,20 @@ public class Player : IListener
 
 	public virtual void OnDestroy()
 	{
-		EventSystem.UnRegister(this, 1);
-		EventSystem.UnRegister(this, 0);
-		EventSystem.UnRegister(this, 17);
-		EventSystem.UnRegister(this, 18);
-		EventSystem.UnRegister(this, 4);
-		EventSystem.UnRegister(this, 30);
-		EventSystem.UnRegister(this, 2);
-		EventSystem.UnRegister(this, 37);
-		EventSystem.UnRegister(this, 47);
-		EventSystem.UnRegister(this, 34);
-		EventSystem.UnRegister(this, 25);
-		EventSystem.UnRegister(this, 39);
-		EventSystem.UnRegister(this, 27);
-		EventSystem.UnRegister(this, 32);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_END);
+		EventSystem.UnRegister(this, (int)eEventTypes.LEVEL_BEGIN);
+		EventSystem.UnRegister(this, (int)eEventTypes.STOP_INPUT);
+		EventSystem.UnRegister(this, (int)eEventTypes.ZOOM_IN_OUT);
+		EventSystem.UnRegister(this, (int)eEventTypes.SHOW_HUD);
+		EventSystem.UnRegister(this, (int)eEventTypes.TAKE_DAMAGE);
+		EventSystem.UnRegister(this, (int)eEventTypes.EXPLOSION);
+		EventSystem.UnRegister(this, (int)eEventTypes.WAVE_BEGIN);
+		EventSystem.UnRegister(this, (int)eEventTypes.NEXT_WAVE);
+		EventSystem.UnRegister(this, (int)eEventTypes.PAUSE_GAME);
+		EventSystem.UnRegister(this, (int)eEventTypes.UNLOCKED_WEAPON);
+		EventSystem.UnRegister(this, (int)eEventTypes.PLAYER_EXPLOSION);
+		EventSystem.UnRegister(this, (int)eEventTypes.ADD_TO_MAX_HEALTH);
+		EventSystem.UnRegister(this, (int)eEventTypes.REMOVE_AD_BANNER);
 		MiniMap.RemovePlayer(transform);
 		Joystick.UnRegisterJoystickMoved(RotatePlayerBasedOnJoystick);
 		// LevelEnd runs on destroy too, so the gun is ended and the GUI items are removed even
@@ -405,19 +405,19 @@ public class Player : IListener
 	public override void CheckEvent(MyEvent e)
 	{
 		int type = e.type;
-		if (type == 1)
+		if (type == (int)eEventTypes.LEVEL_END)
 		{
 			LevelEnd();
 		}
-		else if (type == 0)
+		else if (type == (int)eEventTypes.LEVEL_BEGIN)
 		{
 			LevelBegin();
 		}
-		else if (type == 17)
+		else if (type == (int)eEventTypes.STOP_INPUT)
 		{
 			LevelEnd();
 		}
-		else if (type == 30)
+		else if (type == (int)eEventTypes.TAKE_DAMAGE)
 		{
 			// Once health reaches 0, damage is ignored, so Hurt and the death event fire only once
 			// per death.
@@ -437,7 +437,7 @@ public class Player : IListener
 				StatisticsManager.fPlayerHealth = fHealth;
 			}
 		}
-		else if (type == 34)
+		else if (type == (int)eEventTypes.PAUSE_GAME)
 		{
 			// On pause, input and every player GUI item are withdrawn. Resume adds them back,
 			// including the reload label if one is pending.
@@ -462,12 +462,12 @@ public class Player : IListener
 					GUIManager.Add(reloadLabel, 0);
 			}
 		}
-		else if (type == 25)
+		else if (type == (int)eEventTypes.UNLOCKED_WEAPON)
 		{
 			int ind = RuntimeServices.UnboxInt32(e.data[0]);
 			AddWeapon(ind);
 		}
-		else if (type == 39)
+		else if (type == (int)eEventTypes.PLAYER_EXPLOSION)
 		{
 			Vector3 explLocation = (Vector3) e.data[0];
 			float maxDistance = RuntimeServices.UnboxSingle(e.data[1]);
@@ -477,13 +477,13 @@ public class Player : IListener
 			fHealth -= GameRules.CalculateExplosionDamage(explLocation, transform.position, maxDistance, maxDamage);
 			StatisticsManager.fPlayerHealth = fHealth;
 		}
-		else if (type == 27)
+		else if (type == (int)eEventTypes.ADD_TO_MAX_HEALTH)
 		{
 			float reward = RuntimeServices.UnboxSingle(e.data[0]);
 			// The reward raises only the maximum and leaves current health unchanged.
 			fHealthMax += reward;
 		}
-		else if (type == 32)
+		else if (type == (int)eEventTypes.REMOVE_AD_BANNER)
 		{
 			UpdateItemsAffectedByAds();
 		}
@@ -496,7 +496,7 @@ public class Player : IListener
 			// Random.Range with int bounds excludes the upper bound, so any index into the clip
 			// arrays is valid. An empty array would throw.
 			audio.PlayOneShot(deathSounds[UnityEngine.Random.Range(0, Extensions.get_length(deathSounds))]);
-			EventSystem.AddEvent(new MyEvent(31, new UnityScript.Lang.Array(new int[1])));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.GAMEOVER, new UnityScript.Lang.Array(new int[1])));
 		}
 		else
 		{
@@ -603,7 +603,7 @@ public class Player : IListener
 		if (weapons[nWeapon].HasBullets())
 		{
 			weapons[nWeapon].Fired();
-			EventSystem.AddEvent(new MyEvent(24, new UnityScript.Lang.Array(new int[1])));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.BULLET_SHOT, new UnityScript.Lang.Array(new int[1])));
 			Ray ray = Camera.main.ScreenPointToRay(new Vector3(weapons[nWeapon].scope.loc.x + (float) weapons[nWeapon].scope.loc.width / 2,Screen.height  - (weapons[nWeapon].scope.loc.y + (float) weapons[nWeapon].scope.loc.height / 2), 0.1f));
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit))
@@ -615,7 +615,7 @@ public class Player : IListener
 					Instantiate(explosion, hit.point - ray.direction, UnityEngine.Quaternion.FromToRotation(new Vector3(1, 1, 1), ray.direction));
 					// The radius is passed squared, which suits receivers that compare squared
 					// distances.
-					EventSystem.AddEvent(new MyEvent(2, new UnityScript.Lang.Array(hit.collider.transform.root.position, weapons[nWeapon].radius * weapons[nWeapon].radius, weapons[nWeapon].damage)));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.EXPLOSION, new UnityScript.Lang.Array(hit.collider.transform.root.position, weapons[nWeapon].radius * weapons[nWeapon].radius, weapons[nWeapon].damage)));
 				}
 				else if (hit.collider.transform.root.gameObject.tag == "Deer")
 				{
@@ -624,23 +624,23 @@ public class Player : IListener
 					// on the root object.
 					if (hit.collider.gameObject.tag == "Head")
 					{
-						EventSystem.AddEvent(new MyEvent(33, new UnityScript.Lang.Array(hit.collider.transform.root.gameObject, weapons[nWeapon].damage)));
+						EventSystem.AddEvent(new MyEvent((int)eEventTypes.ANIMAL_HEADSHOT, new UnityScript.Lang.Array(hit.collider.transform.root.gameObject, weapons[nWeapon].damage)));
 					}
 					else
 					{
-						EventSystem.AddEvent(new MyEvent(21, new UnityScript.Lang.Array(hit.collider.transform.root.gameObject, weapons[nWeapon].damage)));
+						EventSystem.AddEvent(new MyEvent((int)eEventTypes.ANIMAL_HIT, new UnityScript.Lang.Array(hit.collider.transform.root.gameObject, weapons[nWeapon].damage)));
 					}
 				}
 				else if (hit.collider.transform.root.gameObject.tag == "Other")
 				{
 					Instantiate(blood, hit.point - ray.direction, UnityEngine.Quaternion.FromToRotation(new Vector3(1, 1, 1), ray.direction));
-					EventSystem.AddEvent(new MyEvent(3, new UnityScript.Lang.Array(hit.collider.transform.root.gameObject, weapons[nWeapon].damage)));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.EXTRA_OBJECT_HIT, new UnityScript.Lang.Array(hit.collider.transform.root.gameObject, weapons[nWeapon].damage)));
 				}
 				else if (hit.collider.transform.root.gameObject.tag == "Explosive")
 				{
-					EventSystem.AddEvent(new MyEvent(46, new UnityScript.Lang.Array(hit.collider.gameObject, weapons[nWeapon].damage)));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.HIT_EXPLOSIVE, new UnityScript.Lang.Array(hit.collider.gameObject, weapons[nWeapon].damage)));
 					Instantiate(debrisMetal, hit.point, UnityEngine.Quaternion.Euler(hit.normal));
-					EventSystem.AddEvent(new MyEvent(2, new UnityScript.Lang.Array(hit.point, 1000, 2000)));
+					EventSystem.AddEvent(new MyEvent((int)eEventTypes.EXPLOSION, new UnityScript.Lang.Array(hit.point, 1000, 2000)));
 					Instantiate(explosionEffect, hit.collider.transform.root.position, UnityEngine.Quaternion.Euler(hit.normal));
 					// The explosive's root is destroyed last, after its position and the hit data
 					// have been used for the events and effects.

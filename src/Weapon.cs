@@ -102,13 +102,13 @@ public class Weapon
 		zoomButton = new MyButton(new Rect(0, 0, zoomOutScope.loc.width, zoomOutScope.loc.height*0.25f), "Zoom In", false, false,
 											zoomButtonBG, new ObjectActionCallable(delegate(object e)
 											{
-												// Toggles zoom, broadcasts the new state as event
-												// 18, and swaps which scope texture is registered
+												// Toggles zoom, broadcasts the new state as
+												// ZOOM_IN_OUT, and swaps which scope texture is registered
 												// with the GUI.
 												zoomed = !zoomed;
 												
 												
-												EventSystem.AddEvent(new MyEvent(18, new Array(new object[]{zoomed})));
+												EventSystem.AddEvent(new MyEvent((int)eEventTypes.ZOOM_IN_OUT, new Array(new object[]{zoomed})));
 												if(zoomed)
 												{
 													zoomButton.text = "Zoom Out";

@@ -271,16 +271,16 @@ public class Zombie : IListener
 			animationNode[SZ_HITREACTION].speed = 4f;
 		}
 
-		EventSystem.Register(this, 21);
-		EventSystem.Register(this, 24);
-		EventSystem.Register(this, 2);
-		EventSystem.Register(this, 31);
-		EventSystem.Register(this, 33);
-		EventSystem.Register(this, 35);
-		EventSystem.Register(this, 43);
-		EventSystem.Register(this, 42);
-		EventSystem.Register(this, 44);
-		EventSystem.Register(this, 34);
+		EventSystem.Register(this, (int)eEventTypes.ANIMAL_HIT);
+		EventSystem.Register(this, (int)eEventTypes.BULLET_SHOT);
+		EventSystem.Register(this, (int)eEventTypes.EXPLOSION);
+		EventSystem.Register(this, (int)eEventTypes.GAMEOVER);
+		EventSystem.Register(this, (int)eEventTypes.ANIMAL_HEADSHOT);
+		EventSystem.Register(this, (int)eEventTypes.SET_ENEMY_PATH);
+		EventSystem.Register(this, (int)eEventTypes.SET_ENEMY_ATTACK);
+		EventSystem.Register(this, (int)eEventTypes.SET_ENEMY_HEALTH);
+		EventSystem.Register(this, (int)eEventTypes.SET_ENEMY_GOLD);
+		EventSystem.Register(this, (int)eEventTypes.PAUSE_GAME);
 		// Must follow the capture of oldHealth and oldSpeed above, because SetupDifficulty
 		// rescales from those base values each time.
 		SetupDifficulty();
@@ -327,17 +327,17 @@ public class Zombie : IListener
 			nScore *= 2;
 		}
 		bDead = true;
-		EventSystem.AddEvent(new MyEvent(11, new int[1] { nScore }));
-		EventSystem.AddEvent(new MyEvent(22, new int[1] { gameObject.GetInstanceID() }));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.ADD_SCORE, new int[1] { nScore }));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.ANIMAL_DEAD, new int[1] { gameObject.GetInstanceID() }));
 		print("sent animal dead event");
-		EventSystem.AddEvent(new MyEvent(40, new int[1] { nGoldToAdd }));
-		EventSystem.AddEvent(new MyEvent(6, new object[3]
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.GAIN_GOLD, new int[1] { nGoldToAdd }));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.SPAWN_TEXT, new object[3]
 		{
 			transform.position,
 			"+" + nScore,
 			eTextType.SCORE
 		}));
-		EventSystem.AddEvent(new MyEvent(6, new object[3]
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.SPAWN_TEXT, new object[3]
 		{
 			transform.position,
 			"+" + nGoldToAdd,
@@ -345,13 +345,13 @@ public class Zombie : IListener
 		}));
 		if (headshot)
 		{
-			EventSystem.AddEvent(new MyEvent(6, new object[3]
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.SPAWN_TEXT, new object[3]
 			{
 				transform.position,
 				"HEADSHOT",
 				eTextType.GAMEALERT
 			}));
-			EventSystem.AddEvent(new MyEvent(45, new int[1]));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.HEADSHOT, new int[1]));
 		}
 		if (bSpawnDrop && deathDrop != null)
 		{
@@ -369,24 +369,24 @@ public class Zombie : IListener
 	/// </summary>
 	public virtual void Explode()
 	{
-		EventSystem.AddEvent(new MyEvent(2, new object[3] { transform.position, fRadius, attackDamage }));
-		EventSystem.AddEvent(new MyEvent(39, new object[3] { transform.position, fRadius, attackDamage }));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.EXPLOSION, new object[3] { transform.position, fRadius, attackDamage }));
+		EventSystem.AddEvent(new MyEvent((int)eEventTypes.PLAYER_EXPLOSION, new object[3] { transform.position, fRadius, attackDamage }));
 		UnityEngine.Object.Instantiate(explosion, transform.position, transform.rotation);
 		UnityEngine.Object.Destroy(gameObject);
 	}
 
 	public virtual void OnDestroy()
 	{
-		EventSystem.UnRegister(this, 21);
-		EventSystem.UnRegister(this, 24);
-		EventSystem.UnRegister(this, 2);
-		EventSystem.UnRegister(this, 31);
-		EventSystem.UnRegister(this, 33);
-		EventSystem.UnRegister(this, 35);
-		EventSystem.UnRegister(this, 43);
-		EventSystem.UnRegister(this, 42);
-		EventSystem.UnRegister(this, 44);
-		EventSystem.UnRegister(this, 34);
+		EventSystem.UnRegister(this, (int)eEventTypes.ANIMAL_HIT);
+		EventSystem.UnRegister(this, (int)eEventTypes.BULLET_SHOT);
+		EventSystem.UnRegister(this, (int)eEventTypes.EXPLOSION);
+		EventSystem.UnRegister(this, (int)eEventTypes.GAMEOVER);
+		EventSystem.UnRegister(this, (int)eEventTypes.ANIMAL_HEADSHOT);
+		EventSystem.UnRegister(this, (int)eEventTypes.SET_ENEMY_PATH);
+		EventSystem.UnRegister(this, (int)eEventTypes.SET_ENEMY_ATTACK);
+		EventSystem.UnRegister(this, (int)eEventTypes.SET_ENEMY_HEALTH);
+		EventSystem.UnRegister(this, (int)eEventTypes.SET_ENEMY_GOLD);
+		EventSystem.UnRegister(this, (int)eEventTypes.PAUSE_GAME);
 		MiniMap.RemoveEnemy(transform);
 	}
 
@@ -396,11 +396,11 @@ public class Zombie : IListener
 		float wDamage = default(float);
 		switch (e.type)
 		{
-		case 21:
+		case (int)eEventTypes.ANIMAL_HIT:
 			// Ignored once dead so a corpse cannot die twice or be scored again.
 			if (RuntimeServices.EqualityOperator(e.data[0], gameObject) && nState != 2)
 			{
-				EventSystem.AddEvent(new MyEvent(10, new int[1]));
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.ANIMAL_HIT_WHILE_ALIVE, new int[1]));
 				wDamage = RuntimeServices.UnboxSingle(e.data[1]);
 				fHealth -= wDamage;
 				animationNode.CrossFade(SZ_HITREACTION, 0f);
@@ -436,12 +436,12 @@ public class Zombie : IListener
 				}
 			}
 			break;
-		case 33:
+		case (int)eEventTypes.ANIMAL_HEADSHOT:
 			if (RuntimeServices.EqualityOperator(e.data[0], gameObject) && nState != 2)
 			{
 				healthGreen.active = true;
 				healthRed.active = true;
-				EventSystem.AddEvent(new MyEvent(10, new int[1]));
+				EventSystem.AddEvent(new MyEvent((int)eEventTypes.ANIMAL_HIT_WHILE_ALIVE, new int[1]));
 				// A headshot kills outright regardless of remaining health; bars are shown so the
 				// empty bar is visible.
 				fHealth = -1f;
@@ -453,9 +453,9 @@ public class Zombie : IListener
 				fHealth = 0f;
 			}
 			break;
-		case 24:
+		case (int)eEventTypes.BULLET_SHOT:
 			break;
-		case 2:
+		case (int)eEventTypes.EXPLOSION:
 			if (nState != 2)
 			{
 				Vector3 explosionCenter = (Vector3)e.data[0];
@@ -473,10 +473,10 @@ public class Zombie : IListener
 				}
 			}
 			break;
-		case 31:
+		case (int)eEventTypes.GAMEOVER:
 			UnityEngine.Object.Destroy(gameObject);
 			break;
-		case 35:
+		case (int)eEventTypes.SET_ENEMY_PATH:
 		{
 			GameObject who = (GameObject)e.data[0];
 			Transform transform = (Transform)e.data[1];
@@ -506,7 +506,7 @@ public class Zombie : IListener
 			}
 			break;
 		}
-		case 42:
+		case (int)eEventTypes.SET_ENEMY_HEALTH:
 		{
 			GameObject x = (GameObject)e.data[0];
 			wDamage = RuntimeServices.UnboxSingle(e.data[1]);
@@ -524,19 +524,19 @@ public class Zombie : IListener
 			}
 			break;
 		}
-		case 43:
+		case (int)eEventTypes.SET_ENEMY_ATTACK:
 			if (RuntimeServices.EqualityOperator(e.data[0], gameObject) && !isExploder)
 			{
 				attackDamage = RuntimeServices.UnboxSingle(e.data[1]);
 			}
 			break;
-		case 44:
+		case (int)eEventTypes.SET_ENEMY_GOLD:
 			if (RuntimeServices.EqualityOperator(e.data[0], gameObject))
 			{
 				nGoldToAdd = RuntimeServices.UnboxInt32(e.data[1]);
 			}
 			break;
-		case 34:
+		case (int)eEventTypes.PAUSE_GAME:
 			// data[0] true pauses, false resumes; every animation state is toggled so clips hold
 			// their current frame.
 			if (RuntimeServices.UnboxBoolean(e.data[0]))
@@ -804,7 +804,7 @@ public class Zombie : IListener
 		if (!(timeTillAttack <= attackInterval))
 		{
 			timeTillAttack = 0f;
-			EventSystem.AddEvent(new MyEvent(30, new float[1] { attackDamage }));
+			EventSystem.AddEvent(new MyEvent((int)eEventTypes.TAKE_DAMAGE, new float[1] { attackDamage }));
 			UnityEngine.Object.Instantiate(blood, bloodEmit.transform.position, Quaternion.identity);
 		}
 		if (!audio.isPlaying)
