@@ -44,14 +44,14 @@ public class Background : IListener
 	
 	public override void CheckEvent (MyEvent e)
 	{
-		 bool b = default(bool);
+		 bool b;
 		
 		switch(e.type)
 		{
 		case (int)eEventTypes.PLAY_BACKGROUND_MUSIC:
 			// data[0] is a bool that turns the music on or off; isPlaying prevents restarting a
 			// track that is already playing.
-			b = RuntimeServices.UnboxBoolean((object)e.data[0]);
+			b = RuntimeServices.UnboxBoolean(e.data[0]);
 			if(b)
 			{
 				if(!isPlaying)

@@ -23,17 +23,12 @@ public class GameRules : MonoBehaviour {
 	
 	public static float CalculateWaveWaitTime()
 	{
-		float n = CalculateNumberOfEnemies();
-		float nW = StatisticsManager.nNumWaves;
-		float ccW = StatisticsManager.GetWaveNumber() - 1;
-
-		return n;
+		return CalculateNumberOfEnemies();
 	}
 
 	public static float CalculateSpawnRate()
 	{
 		float ccW = StatisticsManager.GetWaveNumber() - 1;
-		float nW = StatisticsManager.nNumWaves;
 		float b = StatisticsManager.fBaseSpawnSpeed;
 		// Each wave cuts the base by 5%: base 2 at wave 5 gives 2 − 2·0.2 = 1.6. Reaches zero at
 		// wave 21 and goes negative after.
@@ -43,7 +38,6 @@ public class GameRules : MonoBehaviour {
 	public static float CalculateRandomSpawnRate()
 	{
 		float ccW = StatisticsManager.GetWaveNumber() - 1;
-		float nW = StatisticsManager.nNumWaves;
 		float b = StatisticsManager.fBaseRandomSpawnSpeed;
 		return b - b * (ccW * .05f);
 	}
@@ -51,7 +45,6 @@ public class GameRules : MonoBehaviour {
 	public static float CalculateEnemyHealth()
 	{
 		float ccW = StatisticsManager.GetWaveNumber() - 1;
-		float nW = StatisticsManager.nNumWaves;
 		float b = StatisticsManager.nBaseEnemyHealth;
 		// Linear growth of 10% of base per wave: base 50 at wave 3 gives 60.
 		return b + b * (ccW * .1f);
@@ -60,7 +53,6 @@ public class GameRules : MonoBehaviour {
 	public static float CalculateNumberOfEnemies()
 	{
 		float ccW = StatisticsManager.GetWaveNumber() - 1;
-		float nW = StatisticsManager.nNumWaves;
 		float b = StatisticsManager.nBaseNumEnemies;
 		// Base times wave number: base 5 at wave 4 gives 20.
 		return b + b * (ccW);
@@ -68,7 +60,6 @@ public class GameRules : MonoBehaviour {
 	public static float CalculateEnemyAttack()
 	{
 		float ccW = StatisticsManager.GetWaveNumber() - 1;
-		float nW = StatisticsManager.nNumWaves;
 		float b = StatisticsManager.nBaseEnemyAttack;
 		return b + b * (ccW * .1f);
 	}
@@ -76,7 +67,6 @@ public class GameRules : MonoBehaviour {
 	public static float CalculateEnemyGold()
 	{
 		float ccW = StatisticsManager.GetWaveNumber() - 1;
-		float nW = StatisticsManager.nNumWaves;
 		float b = StatisticsManager.nBaseEnemyGold;
 		// Quadratic growth: base 10 at wave 4 gives 10 + 10·9 = 100.
 		return b + b * (ccW * ccW);

@@ -114,10 +114,6 @@ public class HUD : IListener {
 		bFirstStart = true;
 	}
 	
-	static HUD ()
-	{
-	}
-	
 	public virtual void  Awake ()
 	{
 		fTimeToShowGameOver = 1;
@@ -322,11 +318,7 @@ public class HUD : IListener {
 			break;
 			
 				case (int)eEventTypes.ANIMAL_DEAD:
-				float fDeerLeft = 0;
-
-				fDeerLeft = NormalLevel.NumberAnimalsLeft();
-
-				deerLeftLabel.text = "x" + fDeerLeft;
+				deerLeftLabel.text = "x" + NormalLevel.NumberAnimalsLeft();
 				break;
 				
 			case (int)eEventTypes.SCOREBOARD_END:
@@ -440,11 +432,7 @@ public class HUD : IListener {
 		fTotalTimeSpendCurrentLevel = 0;
 		highscoreLabel.text = "Highscore: " + StatisticsManager.GetHighscore();
 		
-		float fDeerLeft = 0;
-		
-		fDeerLeft = NormalLevel.NumberAnimalsLeft();
-		
-		deerLeftLabel.text = "x" + fDeerLeft;
+		deerLeftLabel.text = "x" + NormalLevel.NumberAnimalsLeft();
 	}
 	
 	public virtual void ShowHUD ()
@@ -771,7 +759,7 @@ public class HUD : IListener {
 			
 			// This returns false once fadeTime goes negative, which tells the owner loop to drop
 			// the effect and remove its label.
-			return (fadeTime >= 0) ? true : false;
+			return fadeTime >= 0;
 		}
 	}
 }

@@ -124,9 +124,8 @@ public class MiniMap : MonoBehaviour
         DontDestroyOnLoad(this);
         enemyTexture = enemyTex;
         playerTexture = playerTex;
-        // The integer division happens before the float cast. The x position is centered
-        // horizontally along the top edge.
-        minimapSize = new Rect((float)(Screen.width / 2), 0, miniMapSize.x, miniMapSize.y);
+        // The x position uses integer division and is centered horizontally along the top edge.
+        minimapSize = new Rect(Screen.width / 2, 0, miniMapSize.x, miniMapSize.y);
         minimapSize.x -= minimapSize.width * 0.5f;
         miniBackground = new MyTexture(minimapSize, minimapBackground);
         // Markers are 2% of the minimap size, so on a 240x180 minimap they are 4.8x3.6 pixels.
@@ -153,12 +152,10 @@ public class MiniMap : MonoBehaviour
         if (players.length > 0)
         {
             Vector2 center;
-            center = default(Vector2);
             MiniMapElement miniMapElement = players[0] as MiniMapElement;
             center = (s_max + s_min) * 0.5f;
             int i = 0;
             Vector2 location;
-            location = default(Vector2);
             for (i = 0; i < players.length; i++)
             {
                 miniMapElement = (players[i] as MiniMapElement);

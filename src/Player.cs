@@ -128,10 +128,6 @@ public class Player : IListener
 		buttonReactions = new UnityScript.Lang.Array();
 	}
 
-	static Player()
-	{
-	}
-
 	public virtual void Awake()
 	{
 		fHealthMax = StatisticsManager.GetPlayerMaxHealth();
@@ -144,7 +140,7 @@ public class Player : IListener
 		originalCameraPosition = mainCamera.transform.position;
 		ref Rect bottomBoundary = ref clickBoundary[0];
 		// The bottom click area is two button heights tall and spans the full screen width.
-		bottomBoundary = new Rect(0, (float) (Screen.height - GUIManager.g_ButtonSize.y * 2), Screen.width, GUIManager.g_ButtonSize.y * 2);
+		bottomBoundary = new Rect(0, Screen.height - GUIManager.g_ButtonSize.y * 2, Screen.width, GUIManager.g_ButtonSize.y * 2);
 		// shootSize is set as a percent of the screen and turned into pixels here. With 20 on a
 		// 1000 px wide screen it becomes 200. This runs once, so a second Awake would scale it
 		// again.
@@ -254,7 +250,7 @@ public class Player : IListener
 		MiniMap.AddPlayer(transform);
 		// Bought guns are added after the built-in weapons and their buttons exist, so their
 		// indices follow the built-in ones. Only gun slots 0 to 3 are checked.
-		for (int gun = 0; gun < 4; gun++)
+		for (int gun = 0; gun < (int)StatisticsManager.eGunType.GUN_MAX; gun++)
 			if (StatisticsManager.IsGunBought(gun))
 				AddWeapon(gun);
 	}
@@ -266,7 +262,7 @@ public class Player : IListener
 		// index i in both lists keeps pointing at the same weapon.
 		UnityScript.Lang.Array list = new UnityScript.Lang.Array(weapons);
 		list.Push(weapon);
-		weapons = (Weapon[]) (object) list.ToBuiltin(typeof(Weapon));
+		weapons = (Weapon[]) list.ToBuiltin(typeof(Weapon));
 		int index = Extensions.get_length(weapons) - 1;
 		weapons[index].Init();
 		weaponButtons.Push(new MyButton(new Rect(Screen.width/2 - GUIManager.g_ButtonSize.x/2 - weapons[index].gunSize.x, Screen.height - weapons[index].gunSize.y - StatisticsManager.adHeight, weapons[index].gunSize.x, weapons[index].gunSize.y), string.Empty, false, false, weapons[index].gunTexture, delegate(MyButton e)
@@ -559,7 +555,7 @@ public class Player : IListener
 			weapons[nWeapon].Update();
 			// GUI rects count y down from the top, while ScreenPointToRay counts y up from the
 			// bottom, so y is flipped around the scope's center.
-			Ray ray = Camera.main.ScreenPointToRay(new Vector3(weapons[nWeapon].scope.loc.x + (float) weapons[nWeapon].scope.loc.width / 2,Screen.height  - (weapons[nWeapon].scope.loc.y + (float) weapons[nWeapon].scope.loc.height / 2), 0.1f));
+			Ray ray = Camera.main.ScreenPointToRay(new Vector3(weapons[nWeapon].scope.loc.x + weapons[nWeapon].scope.loc.width / 2,Screen.height  - (weapons[nWeapon].scope.loc.y + weapons[nWeapon].scope.loc.height / 2), 0.1f));
 			Debug.DrawRay(ray.origin, ray.direction * 1000, new UnityEngine.Color(1, 0, 0, 1));
 
 			ref Rect zoomBoundary = ref clickBoundary[1];
@@ -604,7 +600,7 @@ public class Player : IListener
 		{
 			weapons[nWeapon].Fired();
 			EventSystem.AddEvent(new MyEvent((int)eEventTypes.BULLET_SHOT, new UnityScript.Lang.Array(new int[1])));
-			Ray ray = Camera.main.ScreenPointToRay(new Vector3(weapons[nWeapon].scope.loc.x + (float) weapons[nWeapon].scope.loc.width / 2,Screen.height  - (weapons[nWeapon].scope.loc.y + (float) weapons[nWeapon].scope.loc.height / 2), 0.1f));
+			Ray ray = Camera.main.ScreenPointToRay(new Vector3(weapons[nWeapon].scope.loc.x + weapons[nWeapon].scope.loc.width / 2,Screen.height  - (weapons[nWeapon].scope.loc.y + weapons[nWeapon].scope.loc.height / 2), 0.1f));
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit))
 			{

@@ -12,7 +12,7 @@ public class RandomizeTexture : MonoBehaviour
 	{
 		// Picks one texture at random, with an exclusive upper bound, then removes this component
 		// because its job is done.
-		renderer.material.mainTexture = textures[UnityEngine.Random.Range(0, System.Linq.Enumerable.Count(textures))];
+		renderer.material.mainTexture = textures[UnityEngine.Random.Range(0, textures.Length)];
 		Destroy(this);
 	}
 }

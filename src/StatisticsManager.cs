@@ -189,8 +189,8 @@ public class StatisticsManager : IListener
 	/// loop below indexes past them.
 	/// </summary>
 	public virtual void  Awake (){
-		bUnlockedGuns = new bool[4];
-		nUpgradeLevels = new int[4];
+		bUnlockedGuns = new bool[(int)eGunType.GUN_MAX];
+		nUpgradeLevels = new int[(int)eGunType.GUN_MAX];
 		
 		GunBases = _GunBases;
 		nMaxUpgrades = maxUpgrades;
@@ -724,7 +724,7 @@ public class StatisticsManager : IListener
 	}
 	
 	 static public bool IsUpgradeMax (int ngun){
-		return (nUpgradeLevels[ngun] >= nMaxUpgrades) ? true : false;
+		return nUpgradeLevels[ngun] >= nMaxUpgrades;
 	}
 	
 	 /// <summary>
@@ -761,7 +761,7 @@ public class StatisticsManager : IListener
 	
 	 static public bool  GetLevelWaveComplete ( int level, int wave  ){
 		
-		return PlayerPrefs.GetInt("CompleteLevel" + level + "Wave" + wave) == 0 ? false : true;
+		return PlayerPrefs.GetInt("CompleteLevel" + level + "Wave" + wave) != 0;
 	}
 	
 	 static public int GetPlayerMaxHealth(){
@@ -773,7 +773,7 @@ public class StatisticsManager : IListener
 	 /// other saved key.
 	 /// </summary>
 	 static public bool GetIsTrophyComplete(string s){
-		return PlayerPrefs.GetInt(s) == 0 ?  false : true;
+		return PlayerPrefs.GetInt(s) != 0;
 	}
 	
 	 static public void  SetTrophyComplete(string s){

@@ -8,7 +8,7 @@ using Array = UnityScript.Lang.Array;
 [Serializable]
 public class Weapon
 {
-	new public int gunType = -1;
+	public int gunType = -1;
 	public GameObject gunNode;
 	public Animation animNode;
 	
@@ -47,7 +47,7 @@ public class Weapon
 	float reloadTime;
 	MyTexture reloadtex;
 	
-	new Rect displayArea;
+	Rect displayArea;
 	MyTexture zoomOutScope;
 	MyTexture zoomInScope;
 	public MyTexture scope;
@@ -143,19 +143,19 @@ public class Weapon
 			damage = StatisticsManager.GetDamage(gunType);
 			clipSize = StatisticsManager.GetClipSize(gunType);
 			reloadSpeed = StatisticsManager.GetReloadSpeed(gunType);
-			float reloadTime = 4.0f;
-			if(gunType == 0)
-				reloadTime = 2.5f;
-			else if(gunType == 1)
-				reloadTime = 3.0f;
-			else if(gunType == 2)
-				reloadTime = 3.5f;
-			else if(gunType == 3)
-				reloadTime = 4.0f;
+			float baseReloadTime = 4.0f;
+			if(gunType == (int)StatisticsManager.eGunType.GUN_AK)
+				baseReloadTime = 2.5f;
+			else if(gunType == (int)StatisticsManager.eGunType.GUN_MK11)
+				baseReloadTime = 3.0f;
+			else if(gunType == (int)StatisticsManager.eGunType.GUN_M16)
+				baseReloadTime = 3.5f;
+			else if(gunType == (int)StatisticsManager.eGunType.GUN_HK)
+				baseReloadTime = 4.0f;
 			
-			// The reload animation is sped up so it lasts reloadSpeed seconds; the two reloadTime
+			// The reload animation is sped up so it lasts reloadSpeed seconds; the two baseReloadTime
 			// factors cancel out. For example, a 2 s clip with reloadSpeed 1 gets speed 2.
-			animNode["Reload"].speed = (reloadTime/reloadSpeed) * (animNode["Reload"].length/reloadTime);
+			animNode["Reload"].speed = (baseReloadTime/reloadSpeed) * (animNode["Reload"].length/baseReloadTime);
 		}
 		
 		if(bShot && !animNode.IsPlaying("Single_Shot"))

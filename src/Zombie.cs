@@ -215,14 +215,13 @@ public class Zombie : IListener
 		{
 			// Int range 0 to 5 exclusive of 6, so cases 0-1 walk and cases 2-5 run: roughly one
 			// walker in three.
-			int num2 = UnityEngine.Random.Range(0, 6);
-			switch (num2)
+			switch (UnityEngine.Random.Range(0, 6))
 			{
 			default:
 				break;
 			case 0:
 			case 1:
-				nState = 0;
+				nState = (int)eAnimalState.WALK;
 				StateFunc = new StateCallback(Walk);
 				StateOutFunc = new StateCallback(WalkOut);
 				fMaxStateTime = UnityEngine.Random.Range(2, 5);
@@ -237,7 +236,7 @@ public class Zombie : IListener
 			case 3:
 			case 4:
 			case 5:
-				nState = 1;
+				nState = (int)eAnimalState.RUN;
 				StateFunc = new StateCallback(Run);
 				StateOutFunc = new StateCallback(RunOut);
 				fMaxStateTime = UnityEngine.Random.Range(2, 5);
@@ -252,7 +251,7 @@ public class Zombie : IListener
 		}
 		else
 		{
-			nState = 1;
+			nState = (int)eAnimalState.RUN;
 			StateFunc = new StateCallback(Run);
 			StateOutFunc = new StateCallback(RunOut);
 			fMaxStateTime = UnityEngine.Random.Range(2, 5);
@@ -305,14 +304,14 @@ public class Zombie : IListener
 	{
 		moveSpeed = oldSpeed;
 		fHealth = oldHealth;
-		float num = HUD.fTotalTimeSpendCurrentLevel / 60f;
-		float num2 = 1f + num * num * 0.25f;
-		if (!(num2 <= 1.5f))
+		float minutes = HUD.fTotalTimeSpendCurrentLevel / 60f;
+		float scale = 1f + minutes * minutes * 0.25f;
+		if (!(scale <= 1.5f))
 		{
-			num2 = 1.5f;
+			scale = 1.5f;
 		}
-		moveSpeed *= num2;
-		fHealth *= num2;
+		moveSpeed *= scale;
+		fHealth *= scale;
 	}
 
 	/// <summary>
@@ -393,12 +392,12 @@ public class Zombie : IListener
 	public override void CheckEvent(MyEvent e)
 	{
 		// Shared by the shot and set-health cases below.
-		float wDamage = default(float);
+		float wDamage;
 		switch (e.type)
 		{
 		case (int)eEventTypes.ANIMAL_HIT:
 			// Ignored once dead so a corpse cannot die twice or be scored again.
-			if (RuntimeServices.EqualityOperator(e.data[0], gameObject) && nState != 2)
+			if (RuntimeServices.EqualityOperator(e.data[0], gameObject) && nState != (int)eAnimalState.DEAD)
 			{
 				EventSystem.AddEvent(new MyEvent((int)eEventTypes.ANIMAL_HIT_WHILE_ALIVE, new int[1]));
 				wDamage = RuntimeServices.UnboxSingle(e.data[1]);
@@ -409,13 +408,13 @@ public class Zombie : IListener
 				fHitTime = HIT_FREEZE_TIME;
 				switch (nState)
 				{
-				case 0:
+				case (int)eAnimalState.WALK:
 					animationNode.CrossFadeQueued(SZ_WALK, 0.2f);
 					break;
-				case 1:
+				case (int)eAnimalState.RUN:
 					animationNode.CrossFadeQueued(SZ_RUN, 0.2f);
 					break;
-				case 3:
+				case (int)eAnimalState.ATTACK:
 					animationNode.CrossFadeQueued(SZ_ATTACK, 0.2f);
 					break;
 				}
@@ -437,7 +436,7 @@ public class Zombie : IListener
 			}
 			break;
 		case (int)eEventTypes.ANIMAL_HEADSHOT:
-			if (RuntimeServices.EqualityOperator(e.data[0], gameObject) && nState != 2)
+			if (RuntimeServices.EqualityOperator(e.data[0], gameObject) && nState != (int)eAnimalState.DEAD)
 			{
 				healthGreen.active = true;
 				healthRed.active = true;
@@ -456,7 +455,7 @@ public class Zombie : IListener
 		case (int)eEventTypes.BULLET_SHOT:
 			break;
 		case (int)eEventTypes.EXPLOSION:
-			if (nState != 2)
+			if (nState != (int)eAnimalState.DEAD)
 			{
 				Vector3 explosionCenter = (Vector3)e.data[0];
 				float explosionRadius = RuntimeServices.UnboxSingle(e.data[1]);
@@ -479,26 +478,26 @@ public class Zombie : IListener
 		case (int)eEventTypes.SET_ENEMY_PATH:
 		{
 			GameObject who = (GameObject)e.data[0];
-			Transform transform = (Transform)e.data[1];
+			Transform node = (Transform)e.data[1];
 			if (who == gameObject)
 			{
 				// Walks down the path hierarchy by always taking the first child, pushing each
 				// position, until a node has no children.
 				while (true)
 				{
-					bool flag = false;
-					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(transform);
+					bool hasChild = false;
+					IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(node);
 					while (enumerator.MoveNext())
 					{
-						Transform transform2 = (Transform)enumerator.Current;
-						thePath.Push(transform2.position);
-						UnityRuntimeServices.Update(enumerator, transform2);
-						transform = transform2;
-						UnityRuntimeServices.Update(enumerator, transform2);
-						flag = true;
+						Transform child = (Transform)enumerator.Current;
+						thePath.Push(child.position);
+						UnityRuntimeServices.Update(enumerator, child);
+						node = child;
+						UnityRuntimeServices.Update(enumerator, child);
+						hasChild = true;
 						break;
 					}
-					if (!flag)
+					if (!hasChild)
 					{
 						break;
 					}
@@ -542,23 +541,23 @@ public class Zombie : IListener
 			if (RuntimeServices.UnboxBoolean(e.data[0]))
 			{
 				bPaused = true;
-				IEnumerator enumerator3 = UnityRuntimeServices.GetEnumerator(animationNode);
-				while (enumerator3.MoveNext())
+				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(animationNode);
+				while (enumerator.MoveNext())
 				{
-					AnimationState anState = (AnimationState)enumerator3.Current;
+					AnimationState anState = (AnimationState)enumerator.Current;
 					anState.enabled = false;
-					UnityRuntimeServices.Update(enumerator3, anState);
+					UnityRuntimeServices.Update(enumerator, anState);
 				}
 			}
 			else
 			{
 				bPaused = false;
-				IEnumerator enumerator4 = UnityRuntimeServices.GetEnumerator(animationNode);
-				while (enumerator4.MoveNext())
+				IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(animationNode);
+				while (enumerator.MoveNext())
 				{
-					AnimationState anState2 = (AnimationState)enumerator4.Current;
-					anState2.enabled = true;
-					UnityRuntimeServices.Update(enumerator4, anState2);
+					AnimationState anState = (AnimationState)enumerator.Current;
+					anState.enabled = true;
+					UnityRuntimeServices.Update(enumerator, anState);
 				}
 			}
 			break;
@@ -580,37 +579,31 @@ public class Zombie : IListener
 				}
 				// Faces the flattened end point while temporarily at y = 0, then restores the
 				// height, so turning never tilts the model.
-				float num = transform.position.y;
+				float height = transform.position.y;
 				Vector3 copy = transform.position;
-				int num2 = default(int);
-				copy.y = num2 = 0;
+				copy.y = 0f;
 				transform.position = copy;
 				Vector3 copy2 = endPoint;
 				copy2.y = 0f;
 				transform.LookAt(copy2);
-				float num3 = num;
 				Vector3 copy3 = transform.position;
-				copy3.y = num3;
+				copy3.y = height;
 				transform.position = copy3;
 				// Red bar shifts right and shrinks as health falls; at half health both bars have
 				// x scale 0.5 and red sits at x 0.5.
 				if (healthRed != null && healthGreen != null && fHealthMax != 0f)
 				{
-					float num4 = fHealth / fHealthMax;
 					Vector3 copy4 = healthRed.localPosition;
-					copy4.x = num4;
+					copy4.x = fHealth / fHealthMax;
 					healthRed.localPosition = copy4;
-					float num5 = 1f - fHealth / fHealthMax;
 					Vector3 copy5 = healthRed.localScale;
-					copy5.x = num5;
+					copy5.x = 1f - fHealth / fHealthMax;
 					healthRed.localScale = copy5;
-					int num6 = default(int);
 					Vector3 copy6 = healthGreen.localPosition;
-					copy6.x = num6 = 0;
+					copy6.x = 0f;
 					healthGreen.localPosition = copy6;
-					float num7 = fHealth / fHealthMax;
 					Vector3 copy7 = healthGreen.localScale;
-					copy7.x = num7;
+					copy7.x = fHealth / fHealthMax;
 					healthGreen.localScale = copy7;
 				}
 			}
@@ -770,9 +763,9 @@ public class Zombie : IListener
 
 	public virtual Vector3 GetAttackLocation()
 	{
-		Vector3 val = endPoint - transform.forward * attackDistance;
-		val.y = transform.position.y;
-		return val;
+		Vector3 location = endPoint - transform.forward * attackDistance;
+		location.y = transform.position.y;
+		return location;
 	}
 
 	/// <summary>
