@@ -12,7 +12,6 @@ public class Listeners
 	public Listeners ()
 	{
 		objects = new IListener[0];
-		objects = new IListener[0];
 	}
 	
 }

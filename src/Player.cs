@@ -138,9 +138,8 @@ public class Player : IListener
 		bReload = false;
 		mainCamera = Camera.allCameras[0];
 		originalCameraPosition = mainCamera.transform.position;
-		ref Rect bottomBoundary = ref clickBoundary[0];
 		// The bottom click area is two button heights tall and spans the full screen width.
-		bottomBoundary = new Rect(0, Screen.height - GUIManager.g_ButtonSize.y * 2, Screen.width, GUIManager.g_ButtonSize.y * 2);
+		clickBoundary[0] = new Rect(0, Screen.height - GUIManager.g_ButtonSize.y * 2, Screen.width, GUIManager.g_ButtonSize.y * 2);
 		// shootSize is set as a percent of the screen and turned into pixels here. With 20 on a
 		// 1000 px wide screen it becomes 200. This runs once, so a second Awake would scale it
 		// again.
@@ -181,14 +180,14 @@ public class Player : IListener
 			}
 		}, new UnityScript.Lang.Array(new int[1]));
 		bCanCheckInput = false;
-		for (int i = 0; i < Extensions.get_length(weapons); i++)
+		for (int i = 0; i < weapons.Length; i++)
 		{
 			weapons[i].Init();
 			weaponButtons.Push(new MyButton(new Rect(Screen.width/2 - GUIManager.g_ButtonSize.x/2 - weapons[i].gunSize.x, Screen.height - weapons[i].gunSize.y - StatisticsManager.adHeight, weapons[i].gunSize.x, weapons[i].gunSize.y), string.Empty, false, false, weapons[i].gunTexture, delegate(MyButton e)
 			{
 				// With a single weapon the button does nothing, so the shown button and nWeapon
 				// never change.
-				if (Extensions.get_length(weapons) != 1)
+				if (weapons.Length != 1)
 				{
 					// The player comes from the button's userData rather than the closure. The
 					// array passed at creation holds this, and it is coerced if it arrives as
@@ -208,7 +207,7 @@ public class Player : IListener
 					// The index cycles forward and wraps to 0. With three weapons the order is 0,
 					// 1, 2, 0.
 					player.nWeapon = player.nWeapon + 1;
-					if (player.nWeapon >= Extensions.get_length(player.weapons))
+					if (player.nWeapon >= player.weapons.Length)
 					{
 						player.nWeapon = 0;
 					}
@@ -263,13 +262,13 @@ public class Player : IListener
 		UnityScript.Lang.Array list = new UnityScript.Lang.Array(weapons);
 		list.Push(weapon);
 		weapons = (Weapon[]) list.ToBuiltin(typeof(Weapon));
-		int index = Extensions.get_length(weapons) - 1;
+		int index = weapons.Length - 1;
 		weapons[index].Init();
 		weaponButtons.Push(new MyButton(new Rect(Screen.width/2 - GUIManager.g_ButtonSize.x/2 - weapons[index].gunSize.x, Screen.height - weapons[index].gunSize.y - StatisticsManager.adHeight, weapons[index].gunSize.x, weapons[index].gunSize.y), string.Empty, false, false, weapons[index].gunTexture, delegate(MyButton e)
 		{
 			// Same cycling handler as the buttons built in Awake, attached to a weapon added at
 			// runtime.
-			if (Extensions.get_length(weapons) != 1)
+			if (weapons.Length != 1)
 			{
 				object data = e.userData[0];
 				if (!(data is Player))
@@ -282,7 +281,7 @@ public class Player : IListener
 				GUIManager.Remove(player.weaponButtons[player.nWeapon] as MyButton);
 				player.weapons[player.nWeapon].GunEnd();
 				player.nWeapon = player.nWeapon + 1;
-				if (player.nWeapon >= Extensions.get_length(player.weapons))
+				if (player.nWeapon >= player.weapons.Length)
 				{
 					player.nWeapon = 0;
 				}
@@ -491,12 +490,12 @@ public class Player : IListener
 		{
 			// Random.Range with int bounds excludes the upper bound, so any index into the clip
 			// arrays is valid. An empty array would throw.
-			audio.PlayOneShot(deathSounds[UnityEngine.Random.Range(0, Extensions.get_length(deathSounds))]);
+			audio.PlayOneShot(deathSounds[UnityEngine.Random.Range(0, deathSounds.Length)]);
 			EventSystem.AddEvent(new MyEvent((int)eEventTypes.GAMEOVER, new UnityScript.Lang.Array(new int[1])));
 		}
 		else
 		{
-			audio.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, Extensions.get_length(hurtSounds))]);
+			audio.PlayOneShot(hurtSounds[UnityEngine.Random.Range(0, hurtSounds.Length)]);
 		}
 		StatisticsManager.fPlayerHealth = fHealth;
 	}
@@ -558,8 +557,7 @@ public class Player : IListener
 			Ray ray = Camera.main.ScreenPointToRay(new Vector3(weapons[nWeapon].scope.loc.x + weapons[nWeapon].scope.loc.width / 2,Screen.height  - (weapons[nWeapon].scope.loc.y + weapons[nWeapon].scope.loc.height / 2), 0.1f));
 			Debug.DrawRay(ray.origin, ray.direction * 1000, new UnityEngine.Color(1, 0, 0, 1));
 
-			ref Rect zoomBoundary = ref clickBoundary[1];
-			zoomBoundary = weapons[nWeapon].zoomButton.loc;
+			clickBoundary[1] = weapons[nWeapon].zoomButton.loc;
 
 			if(reloadLabel != null)
 			{

@@ -582,11 +582,11 @@ public class StatisticsManager : IListener
 		if(i != -1)
 		{
 			ret = ret.Remove(0,i+1);
-			if(Extensions.get_length(ret) > 2)
+			if(ret.Length > 2)
 			{
 				ret = ret.Remove(2);
 			}	
-			else if(Extensions.get_length(ret) == 1)
+			else if(ret.Length == 1)
 			{
 				ret = ret + "0";
 			}
@@ -612,7 +612,7 @@ public class StatisticsManager : IListener
 		if(i != -1)
 		{
 			ret = ret.Remove(0,i+1);
-			if(Extensions.get_length(ret) > 2)
+			if(ret.Length > 2)
 			{
 				ret = ret.Remove(2);
 			}	

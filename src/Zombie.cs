@@ -197,7 +197,7 @@ public class Zombie : IListener
 		transform.LookAt(endPoint);
 		// attackSounds must be non-empty; Random.Range with an int max excludes it, so the index
 		// stays within the array.
-		audio.clip = attackSounds[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(attackSounds))];
+		audio.clip = attackSounds[UnityEngine.Random.Range(0, attackSounds.Length)];
 		countdownToRandomSound = UnityEngine.Random.Range(8f, 22f);
 		originalScale = transform.root.localScale;
 		// Assumes a child named animationNodeName exists; a missing child fails here before the
@@ -574,7 +574,7 @@ public class Zombie : IListener
 				countdownToRandomSound -= Time.deltaTime;
 				if (!(countdownToRandomSound >= 0f))
 				{
-					audio.PlayOneShot(randomSounds[UnityEngine.Random.Range(0, UnityScript.Lang.Extensions.get_length(randomSounds))]);
+					audio.PlayOneShot(randomSounds[UnityEngine.Random.Range(0, randomSounds.Length)]);
 					countdownToRandomSound = UnityEngine.Random.Range(8f, 22f);
 				}
 				// Faces the flattened end point while temporarily at y = 0, then restores the

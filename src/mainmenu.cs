@@ -77,11 +77,11 @@ public class mainmenu : MonoBehaviour
 		bTransition = false;
 		// Back buttons are built here but added only when their panel opens. Store sits top-left
 		// and Trophies top-right.
-		storeBackButton = new MyButton(new Rect(0, 0, GUIManager.g_ButtonSize.x * 0.75f, GUIManager.g_ButtonSize.y), "Back", false, false, backButtonBG, new Callback(StoreBackClicked), (UnityScript.Lang.Array)(System.Array)new int[] { 0 });
-		storeButton = new MyButton(new Rect(0, 0, GUIManager.g_ButtonSize.x, GUIManager.g_ButtonSize.y), "Store", false, false, new Callback(StoreButtonClicked), (UnityScript.Lang.Array)(System.Array)new int[] { 0 });
+		storeBackButton = new MyButton(new Rect(0, 0, GUIManager.g_ButtonSize.x * 0.75f, GUIManager.g_ButtonSize.y), "Back", false, false, backButtonBG, new Callback(StoreBackClicked), new int[] { 0 });
+		storeButton = new MyButton(new Rect(0, 0, GUIManager.g_ButtonSize.x, GUIManager.g_ButtonSize.y), "Store", false, false, new Callback(StoreButtonClicked), new int[] { 0 });
 		GUIManager.Add(storeButton);
-		trophyRoomBackButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x * 0.75f, 0, GUIManager.g_ButtonSize.x * 0.75f, GUIManager.g_ButtonSize.y), "Back", false, false, backButtonBG, new Callback(TrophyBackClicked), (UnityScript.Lang.Array)(System.Array)new int[] { 0 });
-		trophyRoomButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x, 0, GUIManager.g_ButtonSize.x, GUIManager.g_ButtonSize.y), "Trophies", false, false, new Callback(TrophyClicked), (UnityScript.Lang.Array)(System.Array)new int[] { 0 });
+		trophyRoomBackButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x * 0.75f, 0, GUIManager.g_ButtonSize.x * 0.75f, GUIManager.g_ButtonSize.y), "Back", false, false, backButtonBG, new Callback(TrophyBackClicked), new int[] { 0 });
+		trophyRoomButton = new MyButton(new Rect(Screen.width - GUIManager.g_ButtonSize.x, 0, GUIManager.g_ButtonSize.x, GUIManager.g_ButtonSize.y), "Trophies", false, false, new Callback(TrophyClicked), new int[] { 0 });
 		GUIManager.Add(trophyRoomButton);
 		// Merges the static geometry under staticGeom into batches. Its parts should not be moved
 		// afterward.

@@ -90,19 +90,6 @@ namespace UnityScript.Lang
 		}
 	}
 
-	public static class Extensions
-	{
-		public static int get_length(System.Array array)
-		{
-			return array.Length;
-		}
-
-		public static int get_length(string text)
-		{
-			return text.Length;
-		}
-	}
-
 	public static class UnityRuntimeServices
 	{
 		public static IEnumerator GetEnumerator(object obj)
