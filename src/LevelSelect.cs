@@ -384,7 +384,7 @@ public class LevelSelect : IListener
             }
             // The button's own user data holds the wave count, so the closure only needs to
             // capture the level.
-            MyButton myButton = new MyButton(GetWaveItemRect(j), RuntimeServices.op_Addition("Waves: ", waves[j]), false, false, new CallableAction(args =>
+            MyButton myButton = new MyButton(GetWaveItemRect(j), "Waves: " + waves[j], false, false, new CallableAction(args =>
             {
                 MyButton waveButton = (MyButton)args[0];
                 // START_LEVEL carries the one-based level number and the chosen wave count.

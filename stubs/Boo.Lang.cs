@@ -67,10 +67,5 @@ namespace Boo.Lang.Runtime
 				return Convert.ToDouble(a) == Convert.ToDouble(b);
 			return a.Equals(b);
 		}
-
-		public static string op_Addition(string a, object b)
-		{
-			return a + b;
-		}
 	}
 }
