@@ -45,7 +45,7 @@ public class Explosive2 : IListener
 				fHealth -= wDamage;
 				// Raises a blast event only on the hit that takes health to zero; the object itself
 				// is not destroyed here.
-				if (!(fHealth > 0f) && fHealth + wDamage > 0f)
+				if (fHealth <= 0f && fHealth + wDamage > 0f)
 				{
 					EventSystem.AddEvent(new MyEvent((int)eEventTypes.EXPLOSION, new object[3] { transform.position, radius, damage }));
 					UnityEngine.Object.Instantiate(explosionEffect, transform.position, transform.rotation);

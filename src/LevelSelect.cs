@@ -335,7 +335,7 @@ public class LevelSelect : IListener
             // fAlpha drops by one per second; when it reaches zero the transition callback fires,
             // and it keeps firing every frame after that.
             fAlpha -= Time.deltaTime;
-            if (!(fAlpha >= 0))
+            if (fAlpha < 0)
             {
                 fAlpha = 0;
                 transFunc.Call(new object[0]);

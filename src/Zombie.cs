@@ -306,7 +306,7 @@ public class Zombie : IListener
 		fHealth = oldHealth;
 		float minutes = HUD.fTotalTimeSpendCurrentLevel / 60f;
 		float scale = 1f + minutes * minutes * 0.25f;
-		if (!(scale <= 1.5f))
+		if (scale > 1.5f)
 		{
 			scale = 1.5f;
 		}
@@ -420,7 +420,7 @@ public class Zombie : IListener
 				}
 				// Health at or below zero is death; it is clamped to zero afterwards so the health
 				// bar does not draw negative widths.
-				if (!(fHealth > 0f))
+				if (fHealth <= 0f)
 				{
 					ChangeState(eAnimalState.DEAD);
 					if (!bDead)
@@ -461,7 +461,7 @@ public class Zombie : IListener
 				float explosionRadius = RuntimeServices.UnboxSingle(e.data[1]);
 				float explosionDamage = RuntimeServices.UnboxSingle(e.data[2]);
 				fHealth -= GameRules.CalculateExplosionDamage(explosionCenter, transform.position, explosionRadius, explosionDamage);
-				if (!(fHealth > 0f))
+				if (fHealth <= 0f)
 				{
 					ChangeState(eAnimalState.DEAD);
 					if (!bDead)
@@ -568,11 +568,11 @@ public class Zombie : IListener
 	{
 		if (!bPaused)
 		{
-			if (!(fHitTime > 0f))
+			if (fHitTime <= 0f)
 			{
 				StateFunc.Call(new object[0]);
 				countdownToRandomSound -= Time.deltaTime;
-				if (!(countdownToRandomSound >= 0f))
+				if (countdownToRandomSound < 0f)
 				{
 					audio.PlayOneShot(randomSounds[UnityEngine.Random.Range(0, randomSounds.Length)]);
 					countdownToRandomSound = UnityEngine.Random.Range(8f, 22f);
@@ -610,7 +610,7 @@ public class Zombie : IListener
 			else
 			{
 				fHitTime -= Time.deltaTime;
-				if (!(fHitTime >= 0f))
+				if (fHitTime < 0f)
 				{
 					fHitTime = 0f;
 				}
@@ -794,7 +794,7 @@ public class Zombie : IListener
 		timeTillAttack += Time.deltaTime;
 		// Damage event fires once each time more than attackInterval seconds have built up, then
 		// the timer restarts.
-		if (!(timeTillAttack <= attackInterval))
+		if (timeTillAttack > attackInterval)
 		{
 			timeTillAttack = 0f;
 			EventSystem.AddEvent(new MyEvent((int)eEventTypes.TAKE_DAMAGE, new float[1] { attackDamage }));

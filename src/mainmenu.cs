@@ -131,7 +131,7 @@ public class mainmenu : MonoBehaviour
 		{
 			// Alpha drops by 1 per second, so fading from 1 to 0 takes about one second.
 			fAlpha -= Time.deltaTime;
-			if (!(fAlpha >= 0))
+			if (fAlpha < 0)
 			{
 				fAlpha = 0;
 				transFunc.Call(new object[0]);
