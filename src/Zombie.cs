@@ -190,8 +190,6 @@ public class Zombie : IListener
 		// before anything else is set up.
 		healthGreen.active = false;
 		healthRed.active = false;
-		int num = UnityEngine.Random.Range(0, 2);
-		num = ((num != 0) ? (-1) : 1);
 		endPoint = Camera.main.transform.position + new Vector3(UnityEngine.Random.Range(-2f, 2f), 0f, 2f);
 		endPoint.y = transform.position.y;
 		transform.LookAt(endPoint);
